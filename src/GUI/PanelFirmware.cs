@@ -63,7 +63,7 @@ namespace ZalvoLix.GUI
             Debug.Output("Starting firmware update");
 
             DialogProgress progressDialog = (DialogProgress)progressDialogObj;
-            IDictionary<int, int> savedConfig = null;
+            object savedConfig = null;
             // Starts as false, so no restore is tried if reading the checkbox fails.
             bool SaveAndRestoreConfig = false;
             try

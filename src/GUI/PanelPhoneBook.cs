@@ -4,7 +4,7 @@ using System.IO;
 using System.Linq;
 using System.Windows.Forms;
 using ZalvoLix.PhoneAccess.Data;
-using ZalvoLix.PhoneAccess.PhoneFinder;
+using static ZalvoLix.PhoneAccess.PhoneFinder;
 
 namespace ZalvoLix.GUI
 {

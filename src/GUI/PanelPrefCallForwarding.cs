@@ -2,7 +2,7 @@ using System;
 using System.Windows.Forms;
 
 using ZalvoLix.PhoneAccess.Data;
-using ZalvoLix.PhoneAccess.PhoneFinder;
+using static ZalvoLix.PhoneAccess.PhoneFinder;
 
 namespace ZalvoLix.GUI
 {

@@ -2,8 +2,7 @@ using System;
 using System.Windows.Forms;
 
 using ZalvoLix.PhoneAccess.Data;
-using ZalvoLix.PhoneAccess.PhoneFinder;
-using ZalvoLix.PhoneAccess.Service;
+using static ZalvoLix.PhoneAccess.PhoneFinder;
 
 using System.IO;
 using System.Runtime.Serialization.Formatters.Binary;
