@@ -126,13 +126,18 @@ namespace ZalvoLix.PhoneAccess
 
                 foreach (string sName in RKSub.GetSubKeyNames())
                 {
+                    bool deviceMatched = false;
                     foreach (string virtCom in virtComs)
                     {
                         string[] cfgDevice = virtCom.Split(new char[]{':'});
                         string cfgVID = cfgDevice[0].Trim();
                         string cfgPID = cfgDevice[1].Trim();
                         string VIDPID = string.Format("VID_{0}+PID_{1}", cfgVID, cfgPID);
-                        bool deviceMatched =  sName.ToLower().StartsWith(VIDPID.ToLower());
+                        deviceMatched |= sName.ToLower().StartsWith(VIDPID.ToLower());
+                    }
+                    if (!deviceMatched)
+                    {
+                        continue;
                     }
 
                     try
