@@ -30,10 +30,15 @@ if [ $build = 1 ]; then
 fi
 
 run=$(mktemp -d /tmp/zalvolix.XXXXXX)
-program=
+# the program's processes: the one started here and any that Application.Restart (Language menu) starts
+programs() {
+	for pid in $(pgrep -f ZalvoLix.exe); do
+		grep -qsa "MONO_REGISTRY_PATH=$run/registry" "/proc/$pid/environ" && echo "$pid"
+	done
+}
 cleanup() {
 	set +e
-	[ -n "$program" ] && kill "$program" 2>/dev/null
+	kill $(programs) 2>/dev/null
 	"$root/stubs/phones.sh" stop "$run"
 	rm -rf "$run"
 }
@@ -47,8 +52,9 @@ done
 
 cd "$out"
 MONO_REGISTRY_PATH=$run/registry LD_PRELOAD=$root/stubs/bin/ttyshim.so mono ZalvoLix.exe &
-program=$!
 status=0
-wait $program || status=$?
-program=
+wait $! || status=$?
+while [ -n "$(programs)" ]; do
+	sleep 1
+done
 exit $status
