@@ -258,9 +258,9 @@ namespace ZalvoLix.PhoneAccess
         public void StreamLine(Stream stream)
         {
             // Converts back to the stored integer, which is in thousandths. For example, 0.12
-            // becomes 120, and the fractional part is truncated by the cast. Floating point can
-            // make this one lower than the value that was read.
-            chargeUnit = (uint)(msnConfig.chargeIncrement * 1000.0);
+            // becomes 120; rounding keeps the value that was read, which the float only
+            // approximates.
+            chargeUnit = (uint)Math.Round(msnConfig.chargeIncrement * 1000.0);
             uint globalCount = 0;
             for (int i = 0; i < limits.maxMSNs; i++)
             {
