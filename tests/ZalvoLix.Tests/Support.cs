@@ -43,7 +43,11 @@ namespace ZalvoLix.Tests
         /// <summary>The line "ring number" on phone i's standard input makes an incoming call.</summary>
         public static void Ring(int phone, string number)
         {
-            File.AppendAllText(Path.Combine(Folder, "phone" + phone + ".in"), "ring " + number + "\n");
+            // A FIFO cannot seek, so it is opened for writing, not for appending.
+            using (StreamWriter fifo = new StreamWriter(new FileStream(Path.Combine(Folder, "phone" + phone + ".in"), FileMode.Open, FileAccess.Write)))
+            {
+                fifo.Write("ring " + number + "\n");
+            }
         }
 
         static void Run(params string[] arguments)

@@ -1,0 +1,202 @@
+using System;
+using System.Collections.Generic;
+using System.Diagnostics;
+using System.IO;
+using System.Linq;
+using System.Reflection;
+using System.Text;
+using System.Windows.Forms;
+using Xunit;
+using ZalvoLix.GUI;
+using ZalvoLix.PhoneAccess;
+using ZalvoLix.PhoneAccess.Data;
+using State = ZalvoLix.PhoneAccess.PhoneConnectionState.NearState;
+using Direction = ZalvoLix.PhoneAccess.PhoneConnectionState.Direction;
+
+namespace ZalvoLix.Tests
+{
+    [Collection("phone")]
+    public class CallAndFirmwareTests
+    {
+        static IPhone Phone { get { return PhoneFinder.Phone; } }
+
+        /// <summary>The main window with its handle, as the program has it once shown.</summary>
+        static AppWnd MainWindow()
+        {
+            AppWnd window = AppWnd.MainWindow ?? new AppWnd();
+            IntPtr handle = window.Handle;
+            return window;
+        }
+
+        /// <summary>A RIFF wave file of 16-bit PCM samples.</summary>
+        static string WaveFile(int sampleRate, short channels, short[] samples)
+        {
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".wav");
+            using (BinaryWriter w = new BinaryWriter(File.Create(path)))
+            {
+                w.Write(Encoding.ASCII.GetBytes("RIFF")); w.Write(36 + samples.Length * 2); w.Write(Encoding.ASCII.GetBytes("WAVE"));
+                w.Write(Encoding.ASCII.GetBytes("fmt ")); w.Write(16); w.Write((short)1); w.Write(channels);
+                w.Write(sampleRate); w.Write(sampleRate * channels * 2); w.Write((short)(channels * 2)); w.Write((short)16);
+                w.Write(Encoding.ASCII.GetBytes("data")); w.Write(samples.Length * 2);
+                foreach (short sample in samples) { w.Write(sample); }
+            }
+            return path;
+        }
+
+        static short[] WaveSamples(string path)
+        {
+            byte[] wave = File.ReadAllBytes(path);
+            return Enumerable.Range(0, (wave.Length - 44) / 2).Select(i => BitConverter.ToInt16(wave, 44 + 2 * i)).ToArray();
+        }
+
+        [Fact]
+        public void AnnouncementAndEndMessageWrittenReadBackAndRemoved()
+        {
+            short[] greeting = Enumerable.Range(0, 1000).Select(i => (short)(i * 37 - 9000)).ToArray();
+            short[] farewell = Enumerable.Range(0, 300).Select(i => (short)(-i * 101)).ToArray();
+            Phone.WriteAnnouncement(0, WaveFile(8000, 1, greeting));
+            Phone.WriteEndMessage(0, WaveFile(8000, 1, farewell));
+
+            AnnouncementsPerMSN slot = Phone.ReadAnnouncements()[0];
+            Assert.Equal(AnnouncementsPerMSN.Status.PHONE, slot.AnnouncementStatus);
+            Assert.Equal(AnnouncementsPerMSN.Status.PHONE, slot.EndMessageStatus);
+
+            string greetingBack = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".wav");
+            string farewellBack = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".wav");
+            Phone.ReadAnnouncement(0, greetingBack);
+            Phone.ReadEndMessage(0, farewellBack);
+            Assert.Equal(greeting, WaveSamples(greetingBack));
+            Assert.Equal(farewell, WaveSamples(farewellBack));
+
+            Phone.RemoveAnnouncement(0);
+            slot = Phone.ReadAnnouncements()[0];
+            Assert.Equal(AnnouncementsPerMSN.Status.NONE, slot.AnnouncementStatus);
+            Assert.Equal(AnnouncementsPerMSN.Status.PHONE, slot.EndMessageStatus);
+            Phone.RemoveEndMessage(0);
+            Assert.Equal(AnnouncementsPerMSN.Status.NONE, Phone.ReadAnnouncements()[0].EndMessageStatus);
+        }
+
+        [Fact]
+        public void AnnouncementPanelRefusesAWaveThatIsNot8KilohertzMono()
+        {
+            PanelPrefAnnouncements panel = MainWindow().Panels.OfType<PanelPrefAnnouncements>().Single();
+            IntPtr handle = panel.Handle;
+            using (Dialogs dialogs = Dialogs.AnswerMessageBoxes(DialogResult.OK))
+            {
+                panel.LoadFromFile(WaveFile(8000, 1, new short[800]));
+                Assert.Empty(dialogs.MessageBoxTexts);
+
+                panel.LoadFromFile(WaveFile(44100, 2, new short[800]));
+                Assert.Contains(Locale.Translate("validAudioData"), Assert.Single(dialogs.MessageBoxTexts));
+            }
+        }
+
+        /// <summary>Intel HEX: count records of 16 bytes, then the end record; one record may carry a wrong checksum.</summary>
+        static string HexFile(int count, int badRecord)
+        {
+            StringBuilder hex = new StringBuilder();
+            for (int r = 0; r < count; r++)
+            {
+                byte[] record = new byte[] { 16, (byte)(r * 16 >> 8), (byte)(r * 16), 0 }
+                    .Concat(Enumerable.Range(0, 16).Select(i => (byte)(r + i * 7))).ToArray();
+                byte checksum = (byte)(-record.Sum(b => b) + (r == badRecord ? 1 : 0));
+                hex.Append(":" + string.Concat(record.Select(b => b.ToString("X2"))) + checksum.ToString("X2") + "\r\n");
+            }
+            hex.Append(":00000001FF\r\n");
+            string path = Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".hex");
+            File.WriteAllText(path, hex.ToString());
+            return path;
+        }
+
+        [Fact]
+        public void FirmwarePanelWritesEveryRecordAndRestoresTheSavedConfiguration()
+        {
+            string log = Path.Combine(Path.GetDirectoryName(Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH")), "phone1.log");
+            Phone.WritePhoneBook(new PhoneBook { new PhoneBookEntry("Carla", "0301111", false, 0, PhoneBookEntry.CallFilter.OFF) });
+
+            PanelFirmware panel = MainWindow().Panels.OfType<PanelFirmware>().Single();
+            IntPtr handle = panel.Handle;
+            panel.LoadFromFile(HexFile(300, -1));
+            typeof(PanelFirmware).GetMethod("UpdateView", BindingFlags.NonPublic | BindingFlags.Instance).Invoke(panel, null);
+
+            // The update wipes the phone's data: the phone book is emptied while the program asks to wait for the phone.
+            List<string> texts = new List<string>();
+            using (new Dialogs(form =>
+            {
+                string text = (string)form.GetType().GetField("msgbox_text", BindingFlags.NonPublic | BindingFlags.Instance)?.GetValue(form);
+                if (text != null)
+                {
+                    texts.Add(text);
+                    Phone.WritePhoneBook(new PhoneBook());
+                    form.DialogResult = DialogResult.OK;
+                }
+                return false;
+            }))
+            {
+                panel.WriteToPhone(new DialogProgress(""));
+            }
+            Assert.Equal(new[] { Locale.Translate("fw_waitForInit") }, texts);
+
+            Assert.Contains("firmware: 300 records received", File.ReadAllText(log));
+            Assert.Equal("Carla", Assert.Single(Phone.ReadPhoneBook()).Name);
+        }
+
+        [Fact]
+        public void FirmwareWithAWrongRecordChecksumIsRefusedAndThePhoneStaysUsable()
+        {
+            Assert.True(Phone.PrepareForFirmwareUpdate(10));
+            string path = HexFile(300, 2);
+            using (StreamReader reader = new StreamReader(path, Encoding.ASCII))
+            {
+                Exception refusal = Assert.ThrowsAny<Exception>(() => Phone.WriteFirmware(reader, new FileInfo(path).Length));
+                Assert.Equal(Locale.Translate("phoneDataNotWritten"), refusal.Message);
+            }
+            Phone.WritePhoneBook(new PhoneBook { new PhoneBookEntry("Dora", "0302222", false, 0, PhoneBookEntry.CallFilter.OFF) });
+            Assert.Equal("Dora", Assert.Single(Phone.ReadPhoneBook()).Name);
+        }
+
+        static void WaitFor(Func<bool> condition)
+        {
+            Stopwatch watch = Stopwatch.StartNew();
+            while (!condition() && watch.ElapsedMilliseconds < 6000)
+            {
+                Application.DoEvents();
+                System.Threading.Thread.Sleep(50);
+            }
+        }
+
+        [Fact]
+        public void DialingPanelFollowsAnOutgoingAndAnIncomingCall()
+        {
+            AppWnd window = MainWindow();
+            window.AdjustToPhoneType();
+            PanelDialing dialing = window.DialingPanel;
+            PhoneConnectionState calls = dialing.connectionState;
+
+            dialing.Dial("0301234");
+            WaitFor(() => calls.nearState[0] != State.TERMINATED);
+            Assert.Equal(State.DIALING, calls.nearState[0]);
+            Assert.Equal(Direction.OUTGOING, calls.direction[0]);
+            Assert.Equal("0301234", calls.peerNumber[0]);
+            WaitFor(() => calls.nearState[0] == State.ACTIVE);
+            Assert.True(calls.HasActiveConnection());
+            dialing.HangUp();
+            WaitFor(() => calls.nearState[0] != State.ACTIVE);
+            Assert.True(calls.IsIdle());
+
+            SimulatedPhones.Ring(1, "0307777");
+            WaitFor(() => calls.nearState[0] != State.TERMINATED);
+            Assert.Equal(State.RINGING, calls.nearState[0]);
+            Assert.Equal(Direction.INCOMING, calls.direction[0]);
+            Assert.Equal("0307777", calls.peerNumber[0]);
+            Phone.Accept();
+            WaitFor(() => calls.nearState[0] == State.ACTIVE);
+            Assert.True(calls.HasActiveConnection());
+            Phone.Mute();
+            Phone.Redirect();
+            dialing.HangUp();
+            WaitFor(() => calls.IsIdle());
+            Assert.True(calls.IsIdle());
+        }
+    }
+}
