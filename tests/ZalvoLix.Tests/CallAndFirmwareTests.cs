@@ -145,7 +145,7 @@ namespace ZalvoLix.Tests
         public void FirmwareWithAWrongRecordChecksumIsRefusedAndThePhoneStaysUsable()
         {
             Assert.True(Phone.PrepareForFirmwareUpdate(10));
-            string path = HexFile(300, 2);
+            string path = HexFile(5000, 2);
             using (StreamReader reader = new StreamReader(path, Encoding.ASCII))
             {
                 Exception refusal = Assert.ThrowsAny<Exception>(() => Phone.WriteFirmware(reader, new FileInfo(path).Length));
