@@ -322,7 +322,7 @@ namespace ZalvoLix.GUI {
 
 		//--------------------------------------------------------------------------------------------------
 		// only lets the program's own data types, primitives, strings and lists of them be read from a file
-		private sealed class RestrictedTypeBinder : SerializationBinder {
+		internal sealed class RestrictedTypeBinder : SerializationBinder {
 			public override Type BindToType(string assemblyName, string typeName) {
 				// With throwOnError false, an unknown type yields null and is rejected below as a
 				// SerializationException.

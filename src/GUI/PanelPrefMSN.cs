@@ -5,7 +5,6 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using System.Linq;
-using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using ZalvoLix.PhoneAccess;
 using ZalvoLix.PhoneAccess.Data;
@@ -185,7 +184,7 @@ namespace ZalvoLix.GUI
 			BinaryFormatter bf = new BinaryFormatter();
 			// The binder limits which types the stream may name, so it can only rebuild MSN data
 			// and plain values.
-			bf.Binder = new MSNConfigBinder();
+			bf.Binder = new PanelPrefBarredNumbers.RestrictedTypeBinder();
 			// Another root type fails this cast, and msnConfig keeps its old value.
 			msnConfig = (MSNConfig) bf.Deserialize(fileStream);
 		}
@@ -357,47 +356,6 @@ namespace ZalvoLix.GUI
 			if (AppWnd.MainWindow.IsButtonEditEnabled())
 			{
 				OnButtonEdit();
-			}
-		}
-
-		//////////////////////////////////////////////////////////////////
-
-		private sealed class MSNConfigBinder : SerializationBinder
-		{
-			public override Type BindToType(string assemblyName, string typeName)
-			{
-				// Type.GetType returns null for an unresolvable name, which is rejected like a
-				// disallowed type.
-				Type type = Type.GetType(string.Format("{0}, {1}", typeName, assemblyName));
-				if (type == null || !IsPermitted(type))
-				{
-					throw new SerializationException(
-						string.Format("Unexpected type {0} in MSN file", typeName));
-				}
-				return type;
-			}
-
-			private static bool IsPermitted(Type type)
-			{
-				// Arrays are allowed when their element type is, e.g. the list's MSN array.
-				if (type.IsArray)
-				{
-					return IsPermitted(type.GetElementType());
-				}
-				if (type.IsGenericType)
-				{
-					Type def = type.GetGenericTypeDefinition();
-					if (def != typeof(List<>) && def.Assembly != typeof(MSNConfig).Assembly)
-					{
-						return false;
-					}
-					return type.GetGenericArguments().All(IsPermitted);
-				}
-				// Anything from the data assembly passes, plus the primitive and value types the
-				// MSN fields need.
-				return type.Assembly == typeof(MSNConfig).Assembly
-					|| type.IsPrimitive || type.IsEnum
-					|| type == typeof(string) || type == typeof(DateTime);
 			}
 		}
 	}

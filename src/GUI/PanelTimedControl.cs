@@ -5,7 +5,6 @@ using System.Drawing;
 using System.IO;
 using System.Windows.Forms;
 using System.Linq;
-using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using ZalvoLix.PhoneAccess;
 using ZalvoLix.PhoneAccess.Data;
@@ -149,7 +148,7 @@ namespace ZalvoLix.GUI
 					BinaryFormatter bf = new BinaryFormatter();
 					// The binder limits which types the file may name, so a file can only rebuild
 					// timed control data and plain values.
-					bf.Binder = new TimedControlBinder();
+					bf.Binder = new PanelPrefBarredNumbers.RestrictedTypeBinder();
 					// A file holding some other root type fails this cast and is reported like any
 					// other load error.
 					timedControl = (TimedControl) bf.Deserialize(fs);
@@ -334,47 +333,6 @@ namespace ZalvoLix.GUI
 			if (AppWnd.MainWindow.IsButtonEditEnabled())
 			{
 				OnButtonEdit();
-			}
-		}
-
-		//////////////////////////////////////////////////////////////////
-
-		private sealed class TimedControlBinder : SerializationBinder
-		{
-			public override Type BindToType(string assemblyName, string typeName)
-			{
-				// Type.GetType returns null for an unresolvable name, which is rejected like a
-				// disallowed type.
-				Type type = Type.GetType(string.Format("{0}, {1}", typeName, assemblyName));
-				if (type == null || !IsPermitted(type))
-				{
-					throw new SerializationException(
-						string.Format("Unexpected type {0} in timed control file", typeName));
-				}
-				return type;
-			}
-
-			private static bool IsPermitted(Type type)
-			{
-				// Arrays are allowed when their element type is, e.g. the actions per weekday.
-				if (type.IsArray)
-				{
-					return IsPermitted(type.GetElementType());
-				}
-				if (type.IsGenericType)
-				{
-					Type def = type.GetGenericTypeDefinition();
-					if (def != typeof(List<>) && def.Assembly != typeof(TimedControl).Assembly)
-					{
-						return false;
-					}
-					return type.GetGenericArguments().All(IsPermitted);
-				}
-				// Anything from the data assembly passes, plus the primitive and value types the
-				// timed control fields need.
-				return type.Assembly == typeof(TimedControl).Assembly
-					|| type.IsPrimitive || type.IsEnum
-					|| type == typeof(string);
 			}
 		}
 	}
