@@ -213,16 +213,17 @@ namespace ZalvoLix.GUI
             EnableAppropriateToolBarButtons();
         }
 
+        // Checked once the focus has moved: a warning shown inside Leave makes Mono raise Leave again.
         private void textBoxRemoteQueryCode_Leave(object sender, EventArgs e) {
-            ValidateRemoteQueryCode();
+            BeginInvoke(new Func<bool>(ValidateRemoteQueryCode));
         }
 
         private void textBoxMessageCode_Leave(object sender, EventArgs e) {
-            ValidateMessageCode();
+            BeginInvoke(new Func<bool>(ValidateMessageCode));
         }
 
         private void textBoxVIPCode_Leave(object sender, EventArgs e) {
-            ValidateVIPCode();
+            BeginInvoke(new Func<bool>(ValidateVIPCode));
         }
 
         private bool ValidateRemoteQueryCode() {

@@ -1,8 +1,10 @@
 using System;
+using System.Diagnostics;
 using System.IO;
 using System.Linq;
 using System.Reflection;
 using System.Text;
+using System.Threading;
 using System.Windows.Forms;
 using Xunit;
 using ZalvoLix.GUI;
@@ -238,6 +240,49 @@ namespace ZalvoLix.Tests
 			Assert.Equal("7", read.remoteCode);
 			Assert.True(read[3].active);
 			Assert.Equal(12, read[3].signalDelaySeconds);
+		}
+
+		/// <summary>
+		/// The user clicks the code field, types and clicks the next field: real X events from xdotool, as Mono's
+		/// focus handling raised Leave again after the warning and kept the field from being corrected.
+		/// </summary>
+		[Fact]
+		public void AnswerMachineCodeLeftWrongIsWarnedOnceAndCanThenBeCorrected()
+		{
+			// A panel of its own in a window of this thread, which the X events reach.
+			DataPanels.Get<PanelPrefAnswerMachine>();
+			PanelPrefAnswerMachine panel = new PanelPrefAnswerMachine();
+			panel.ReadFromPhone(null);
+			Control code = panel.Controls.Find("textBoxVIPCode", true).Single(), next = panel.Controls.Find("textBoxMessageCode", true).Single();
+			Func<Control, string> click = control =>
+			{
+				System.Drawing.Point at = control.PointToScreen(new System.Drawing.Point(10, control.Height / 2));
+				return string.Format("mousemove {0} {1} click 1", at.X, at.Y);
+			};
+			Action<string> typeAndLeave = text =>
+			{
+				foreach (string step in new[] { click(code), "key End BackSpace " + text, click(next) })
+				{
+					Process user = Process.Start(new ProcessStartInfo("xdotool", step) { UseShellExecute = false });
+					for (Stopwatch watch = Stopwatch.StartNew(); !user.HasExited || watch.ElapsedMilliseconds < 1000; Thread.Sleep(50))
+					{
+						Application.DoEvents();
+					}
+				}
+			};
+			using (Form window = new Form())
+			using (Dialogs dialogs = DataPanels.Answer())
+			{
+				window.Controls.Add(panel);
+				window.Show();
+				typeAndLeave("a");
+				Assert.Equal(new[] { string.Format(Locale.Translate("validPhoneCode"), Common.ValidPhoneDigitsString, Phone.Limits.maxCodeLength) },
+					dialogs.MessageBoxTexts);
+				typeAndLeave("7");
+				Assert.Single(dialogs.MessageBoxTexts);
+			}
+			panel.WriteToPhone(null);
+			Assert.Equal("7", Phone.ReadAnswerMachineConfig().vipCode);
 		}
 
 		[Fact]

@@ -124,7 +124,6 @@ namespace ZalvoLix.PhoneAccess.Data
             this.numericAnnouncement.Name = "numericAnnouncement";
             this.numericAnnouncement.Size = new System.Drawing.Size(268, 20);
             this.numericAnnouncement.TabIndex = 14;
-            this.numericAnnouncement.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
             this.numericAnnouncement.Value = new decimal(new int[] {
             1,
             0,
@@ -137,7 +136,6 @@ namespace ZalvoLix.PhoneAccess.Data
             this.numericRecordingLength.Name = "numericRecordingLength";
             this.numericRecordingLength.Size = new System.Drawing.Size(268, 20);
             this.numericRecordingLength.TabIndex = 15;
-            this.numericRecordingLength.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
             // 
             // numericDelay
             // 
@@ -145,7 +143,6 @@ namespace ZalvoLix.PhoneAccess.Data
             this.numericDelay.Name = "numericDelay";
             this.numericDelay.Size = new System.Drawing.Size(268, 20);
             this.numericDelay.TabIndex = 16;
-            this.numericDelay.TextAlign = System.Windows.Forms.HorizontalAlignment.Right;
             // 
             // labelAnnouncement
             // 
