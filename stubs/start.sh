@@ -1,7 +1,8 @@
 #!/bin/bash
 # Starts ZalvoLix under mono on simulated Norrodex 293 phones, the stand-ins in stubs/ for the phone on its
 # FTDI USB serial adapter (PhoneSimulator on a socat pty pair, registered in Mono's file registry; ttyshim.so
-# preloaded for the pty's modem lines and kernel32's GetShortPathName) and for AudioTranscoder.exe.
+# preloaded for the pty's modem lines and kernel32's GetShortPathName), for AudioTranscoder.exe and for a sound card
+# (asound.conf).
 # Builds what is needed first, and ends everything it started when the program ends.
 #   stubs/start.sh [--phones N] [--no-build]
 #     --phones N   number of simulated phones (default 1; 0: no phone, 2: the program asks which one)
@@ -51,7 +52,7 @@ for ((i = 1; i <= phones; i++)); do
 done
 
 cd "$out"
-MONO_REGISTRY_PATH=$run/registry LD_PRELOAD=$root/stubs/bin/ttyshim.so mono ZalvoLix.exe &
+MONO_REGISTRY_PATH=$run/registry LD_PRELOAD=$root/stubs/bin/ttyshim.so ALSA_CONFIG_PATH=$root/stubs/asound.conf mono ZalvoLix.exe &
 status=0
 wait $! || status=$?
 while [ -n "$(programs)" ]; do

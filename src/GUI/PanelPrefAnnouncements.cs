@@ -23,7 +23,7 @@ namespace ZalvoLix.GUI
         /// The same temp file holds whichever phone entry was last fetched for playback.
         /// </summary>
         private string playpackTempFileName = Path.Combine(Common.GetUserAppDataPath(), "Announcement.wav");
-        private bool allowPlayback;
+        private bool allowPlayback = true;
 
         private IContainer components = null;
         private ListView listViewID;

@@ -91,6 +91,34 @@ namespace ZalvoLix.Tests
             }
         }
 
+        [Fact]
+        public void AnnouncementPlayFetchesAndDecodesTheSelectedAnnouncementAndStopEnablesPlayAgain()
+        {
+            short[] low = Enumerable.Range(0, 800).Select(i => (short)(i % 40 * 500)).ToArray();
+            short[] high = Enumerable.Range(0, 800).Select(i => (short)(i % 8 * 2500)).ToArray();
+            Phone.WriteAnnouncement(0, WaveFile(8000, 1, low));
+            Phone.WriteAnnouncement(1, WaveFile(8000, 1, high));
+            Phone.RemoveAnnouncement(2);
+
+            PanelPrefAnnouncements panel = MainWindow().Panels.OfType<PanelPrefAnnouncements>().Single();
+            IntPtr handle = panel.Handle;
+            panel.ReadFromPhone(null);
+            panel.OnActivation();
+            ListView announcements = (ListView)panel.Controls.Find("listViewAnnouncement", true).Single();
+            Button play = (Button)panel.Controls.Find("buttonPlay", true).Single(), stop = (Button)panel.Controls.Find("buttonStop", true).Single();
+            announcements.Items[1].Selected = true;
+            Assert.True(play.Enabled);
+            play.PerformClick();
+            Assert.Equal(high, WaveSamples(Path.Combine(Common.GetUserAppDataPath(), "Announcement.wav")));
+            Assert.False(play.Enabled);
+            stop.PerformClick();
+            WaitFor(() => play.Enabled);
+            Assert.True(play.Enabled);
+
+            announcements.Items[2].Selected = true;
+            Assert.False(play.Enabled);
+        }
+
         /// <summary>Intel HEX: count records of 16 bytes, then the end record; one record may carry a wrong checksum.</summary>
         static string HexFile(int count, int badRecord)
         {
