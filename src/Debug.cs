@@ -4,12 +4,12 @@ namespace ZalvoLix
 {
     /// <summary>
     /// Debug output on standard error. The mode is the DebugModeBits value that DebugMode in
-    /// Program.cfg names (names or a number); empty means Unspecified, which is inactive.
+    /// Program.cfg names (names or a number); empty or an unknown name means Unspecified, which is inactive.
     /// </summary>
     static class Debug
     {
-        private static readonly DebugModeBits mode = (DebugModeBits)Enum.Parse(typeof(DebugModeBits),
-            Config.ProgramConfig.Get("DebugMode", DebugModeBits.Unspecified.ToString()), true);
+        private static readonly DebugModeBits mode = Enum.TryParse(
+            Config.ProgramConfig.Get("DebugMode", DebugModeBits.Unspecified.ToString()), true, out DebugModeBits named) ? named : DebugModeBits.Unspecified;
 
         public static bool IsActive()
         {

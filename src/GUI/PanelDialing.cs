@@ -2,6 +2,7 @@ using System;
 using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
+using System.Linq;
 using System.Windows.Forms;
 using ZalvoLix.PhoneAccess;
 using ZalvoLix.PhoneAccess.Data;
@@ -258,9 +259,10 @@ namespace ZalvoLix.GUI
 			AppWnd.MainWindow.BeginInvoke((MethodInvoker) delegate
 			{
 				UpdateView();
-				// Parent is set only while this panel is the one shown. Elsewhere the Dial button
-				// is left to act as the hang-up button while a call is up.
-				AppWnd.MainWindow.EnableDialButton(Parent != null && textBoxNumber.Text.Length > 0);
+				// The Dial button acts as the hang-up button while a call is up; otherwise the rule of
+				// the panel shown (Parent set) decides, and a panel without Dial leaves it disabled.
+				AppWnd.MainWindow.EnableDialButton(false);
+				AppWnd.MainWindow.Panels.FirstOrDefault(panel => panel.Parent != null)?.EnableAppropriateToolBarButtons();
 			});
 		}
 

@@ -35,7 +35,7 @@ namespace ZalvoLix.GUI
 
         protected override string GetFileExtension()
         {
-            return "*.callforwarding";
+            return "*.messageforwarding";
         }
 
 

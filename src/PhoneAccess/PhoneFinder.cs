@@ -122,7 +122,7 @@ namespace ZalvoLix.PhoneAccess
 
                 // Entries are separated by comma, semicolon or space, each in the form "VID:PID".
                 string userSetup = ProgramConfig.Get("VirtualCOMDevices", "");
-                string[] virtComs = userSetup.Split(new char[]{',',';',' '});
+                string[] virtComs = userSetup.Split(new char[]{',',';',' '}, StringSplitOptions.RemoveEmptyEntries);
 
                 foreach (string sName in RKSub.GetSubKeyNames())
                 {

@@ -226,5 +226,36 @@ namespace ZalvoLix.Tests
             WaitFor(() => calls.IsIdle());
             Assert.True(calls.IsIdle());
         }
+
+        [Fact]
+        public void CallEventLeavesTheDialButtonToTheShownPanelsRuleAndShowsHangUpWhileACallIsUp()
+        {
+            AppWnd window = MainWindow();
+            window.AdjustToPhoneType();
+            TreeView tree = (TreeView)window.Controls.Find("treeDialogSelector", true).Single();
+            IntPtr handle = tree.Handle;
+            tree.SelectedNode = tree.Nodes.Find("PhoneBook", true).Single();
+            PanelPhoneBook book = window.Panels.OfType<PanelPhoneBook>().Single();
+            handle = book.Handle;
+            Phone.WritePhoneBook(new PhoneBook { new PhoneBookEntry("Frida", "0309999", false, 0, PhoneBookEntry.CallFilter.OFF) });
+            book.OnButtonReadFromPhone();
+            ListView list = (ListView)book.Controls.Find("listView", true).Single();
+            handle = list.Handle;
+            list.Items[0].Selected = true;
+            ToolStripItem dial = ((ToolStrip)window.Controls.Find("toolStrip", true).Single()).Items["toolButtonDial"];
+            Assert.True(dial.Enabled);
+            // The Dialing panel's view of the first call, updated on the UI thread together with the Dial button.
+            ListView shown = (ListView)window.DialingPanel.Controls.Find("listView", true).Single();
+
+            SimulatedPhones.Ring(1, "0815");
+            WaitFor(() => shown.Items[0].SubItems[2].Text == Locale.Translate("dl_stateRINGING"));
+            Assert.True(dial.Enabled);
+            Phone.Accept();
+            WaitFor(() => dial.Text == Locale.Translate("toolButtonHangUp"));
+            Assert.Equal(Locale.Translate("toolButtonHangUp"), dial.Text);
+            window.DialingPanel.HangUp();
+            WaitFor(() => dial.Text == Locale.Translate("toolButtonDial"));
+            Assert.True(dial.Enabled);
+        }
     }
 }

@@ -21,7 +21,7 @@ namespace ZalvoLix.Tests
         /// Each run of the program has its own statics: a fresh application domain stands for one run.
         /// The value passes in and out through the domain's data slot "value".
         /// </summary>
-        static string RunInFreshProgram(CrossAppDomainDelegate action, string value)
+        internal static string RunInFreshProgram(CrossAppDomainDelegate action, string value)
         {
             AppDomain program = AppDomain.CreateDomain("program", null,
                 new AppDomainSetup { ApplicationBase = Path.GetDirectoryName(typeof(CoreTests).Assembly.Location) });

@@ -1,6 +1,7 @@
 using System;
 using System.IO;
 using System.Linq;
+using System.Reflection;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
 using System.Text;
@@ -152,6 +153,17 @@ namespace ZalvoLix.Tests
 			Assert.True(Common.IsValidPIN("*" + digits(limits.maxPinLength - 1)));
 			Assert.False(Common.IsValidPIN(digits(limits.maxPinLength + 1)));
 			Assert.False(Common.IsValidPIN("x"));
+		}
+
+		[Fact]
+		public void EveryPanelWithFilesHasAFileTypeOfItsOwn()
+		{
+			DataPanels.Get<PanelPhoneBook>();
+			MethodInfo extension = typeof(PanelBase).GetMethod("GetFileExtension", BindingFlags.NonPublic | BindingFlags.Instance);
+			string[] types = AppWnd.MainWindow.Panels
+				.Where(panel => panel.GetType().GetMethod("GetFileExtension", BindingFlags.NonPublic | BindingFlags.Instance).DeclaringType == panel.GetType())
+				.Select(panel => (string)extension.Invoke(panel, null)).ToArray();
+			Assert.Equal(types.Distinct(), types);
 		}
 
 		[Fact]

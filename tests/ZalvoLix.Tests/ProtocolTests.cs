@@ -129,6 +129,18 @@ namespace ZalvoLix.Tests
         }
 
         [Fact]
+        public void TransportConnectSendsTheRequestOnEveryTry()
+        {
+            using (SerialPeer peer = new SerialPeer())
+            {
+                // A NACK left over (e.g. after a refused firmware record), then the answer to the repeated '?'.
+                peer.Send(new byte[] { 0x15, 0x21 });
+                peer.Transport.Connect();
+                Assert.Equal(new byte[] { 0x3F, 0x3F }, peer.Receive(2));
+            }
+        }
+
+        [Fact]
         public void SessionResendsOnNackGivesUpAfterThreeAndPassesANackWithNothingToResend()
         {
             using (SerialPeer peer = new SerialPeer())

@@ -1,5 +1,6 @@
 using System;
 using System.Collections.Generic;
+using System.Collections.Specialized;
 using System.Diagnostics;
 using System.IO;
 using System.Linq;
@@ -8,6 +9,7 @@ using System.Threading;
 using System.Windows.Forms;
 using Microsoft.Win32;
 using Xunit;
+using ZalvoLix.Config;
 using ZalvoLix.GUI;
 using ZalvoLix.PhoneAccess;
 
@@ -22,6 +24,35 @@ namespace ZalvoLix.Tests
             Assert.Equal("Simulator", PhoneFinder.Phone.Vendor);
             AppWnd.ReadPhoneData(null);
             Assert.Equal("Anna", Common.PhoneBook.GetNameFromNumber("4711"));
+        }
+
+        /// <summary>In a fresh run of the program: Program.cfg as read, with the value "name=value" of the domain's data slot.</summary>
+        static void SetProgramConfigValue()
+        {
+            string[] pair = ((string)AppDomain.CurrentDomain.GetData("value")).Split(new[] { '=' }, 2);
+            object file = typeof(ProgramConfig).GetField("configFile", BindingFlags.NonPublic | BindingFlags.Static).GetValue(null);
+            ((NameValueCollection)file.GetType().GetField("data").GetValue(file))[pair[0]] = pair[1];
+        }
+
+        static void FindComPorts()
+        {
+            SetProgramConfigValue();
+            List<string> ports = (List<string>)typeof(PhoneFinder).GetMethod("FindComPorts", BindingFlags.NonPublic | BindingFlags.Static).Invoke(null, null);
+            AppDomain.CurrentDomain.SetData("value", string.Join(" ", ports));
+        }
+
+        static void IsDebugActive()
+        {
+            SetProgramConfigValue();
+            AppDomain.CurrentDomain.SetData("value", Debug.IsActive().ToString());
+        }
+
+        [Fact]
+        public void ProgramConfigListOfDevicesFindsThePhoneAndAnUnknownDebugModeLeavesDebugOutputOff()
+        {
+            Assert.Equal(((Norrodex293Phone)PhoneFinder.Phone).PortName,
+                CoreTests.RunInFreshProgram(FindComPorts, "VirtualCOMDevices=0403:6001, 0403:6015"));
+            Assert.Equal("False", CoreTests.RunInFreshProgram(IsDebugActive, "DebugMode=Transport"));
         }
 
         [Fact]

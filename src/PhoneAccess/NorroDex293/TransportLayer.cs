@@ -31,6 +31,7 @@ namespace ZalvoLix.PhoneAccess.NorroDex293
 				try
 				{
 					// write 0x3f control byte to start connection
+					buffer[0] = 0x3f;
 					port.Write(buffer, 0, buffer.Length);
 
 					// expect to receive a 0x21 control byte back
