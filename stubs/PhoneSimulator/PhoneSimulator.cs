@@ -7,6 +7,7 @@
 // Its state lives in memory for one run; it starts with two phone book entries and three calls.
 //   mono PhoneSimulator.exe <pty end A> <pty end B> <serial> [vendor]
 // Standard input: "ring <number>" makes an incoming call (RINGING INCOMING) and adds it to the call list.
+// Standard output: "ready", then what shows in no answer ("mute", the records of a firmware update).
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -117,6 +118,10 @@ static class PhoneSimulator
 				if (b == 0xAF && callState == '2')	// a redirected call rings elsewhere
 				{
 					Progress('6');
+				}
+				if (b == 0xB0)	// muting shows in no call progress: the log tells it
+				{
+					Console.WriteLine("mute");
 				}
 			}
 		}

@@ -194,12 +194,13 @@ namespace ZalvoLix.Tests
         }
 
         [Fact]
-        public void DialingPanelFollowsAnOutgoingAndAnIncomingCall()
+        public void DialingPanelFollowsAnOutgoingCallAndItsButtonsAcceptMuteAndRedirectAnIncomingOne()
         {
             AppWnd window = MainWindow();
             window.AdjustToPhoneType();
             PanelDialing dialing = window.DialingPanel;
             PhoneConnectionState calls = dialing.connectionState;
+            Func<string, Button> button = name => (Button)dialing.Controls.Find(name, true).Single();
 
             dialing.Dial("0301234");
             WaitFor(() => calls.nearState[0] != State.TERMINATED);
@@ -217,14 +218,24 @@ namespace ZalvoLix.Tests
             Assert.Equal(State.RINGING, calls.nearState[0]);
             Assert.Equal(Direction.INCOMING, calls.direction[0]);
             Assert.Equal("0307777", calls.peerNumber[0]);
-            Phone.Accept();
+            button("buttonAccept").PerformClick();
             WaitFor(() => calls.nearState[0] == State.ACTIVE);
             Assert.True(calls.HasActiveConnection());
-            Phone.Mute();
-            Phone.Redirect();
+            string log = Path.Combine(Path.GetDirectoryName(Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH")), "phone1.log");
+            Func<int> mutes = () => File.ReadAllLines(log).Count(line => line == "mute");
+            int before = mutes();
+            button("buttonMute").PerformClick();
+            WaitFor(() => mutes() > before);
+            Assert.Equal(before + 1, mutes());
             dialing.HangUp();
             WaitFor(() => calls.IsIdle());
             Assert.True(calls.IsIdle());
+
+            SimulatedPhones.Ring(1, "0308888");
+            WaitFor(() => calls.nearState[0] == State.RINGING);
+            button("buttonRedirect").PerformClick();
+            WaitFor(() => calls.nearState[0] != State.RINGING);
+            Assert.Equal(State.TERMINATED, calls.nearState[0]);
         }
 
         [Fact]

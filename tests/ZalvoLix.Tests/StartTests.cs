@@ -12,6 +12,7 @@ using Xunit;
 using ZalvoLix.Config;
 using ZalvoLix.GUI;
 using ZalvoLix.PhoneAccess;
+using ZalvoLix.PhoneAccess.Data;
 
 namespace ZalvoLix.Tests
 {
@@ -22,8 +23,9 @@ namespace ZalvoLix.Tests
         public void StartWithAPhoneReadsItsIdentityAndPhoneBook()
         {
             Assert.Equal("Simulator", PhoneFinder.Phone.Vendor);
+            PhoneFinder.Phone.WritePhoneBook(new PhoneBook { new PhoneBookEntry("Gerda", "4712", false, 0, PhoneBookEntry.CallFilter.OFF) });
             AppWnd.ReadPhoneData(null);
-            Assert.Equal("Anna", Common.PhoneBook.GetNameFromNumber("4711"));
+            Assert.Equal("Gerda", Common.PhoneBook.GetNameFromNumber("4712"));
         }
 
         /// <summary>In a fresh run of the program: Program.cfg as read, with the value "name=value" of the domain's data slot.</summary>
