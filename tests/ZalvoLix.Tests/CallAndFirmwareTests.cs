@@ -139,7 +139,7 @@ namespace ZalvoLix.Tests
         [Fact]
         public void FirmwarePanelWritesEveryRecordAndRestoresTheSavedConfiguration()
         {
-            string log = Path.Combine(Path.GetDirectoryName(Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH")), "phone1.log");
+            string log = Path.Combine(SimulatedPhones.Folder, "phone1.log");
             Phone.WritePhoneBook(new PhoneBook { new PhoneBookEntry("Carla", "0301111", false, 0, PhoneBookEntry.CallFilter.OFF) });
 
             PanelFirmware panel = MainWindow().Panels.OfType<PanelFirmware>().Single();
@@ -221,7 +221,7 @@ namespace ZalvoLix.Tests
             button("buttonAccept").PerformClick();
             WaitFor(() => calls.nearState[0] == State.ACTIVE);
             Assert.True(calls.HasActiveConnection());
-            string log = Path.Combine(Path.GetDirectoryName(Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH")), "phone1.log");
+            string log = Path.Combine(SimulatedPhones.Folder, "phone1.log");
             Func<int> mutes = () => File.ReadAllLines(log).Count(line => line == "mute");
             int before = mutes();
             button("buttonMute").PerformClick();

@@ -74,8 +74,6 @@ namespace ZalvoLix.Tests
     /// <summary>Start, exit and debug output on phones of their own (not the "phone" collection's).</summary>
     public class ProgramRunTests
     {
-        static readonly string PhonesFolder = Path.GetDirectoryName(Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH"));
-
         /// <summary>
         /// The main window as Program.Main opens it, handed to the test; afterwards AppWnd.MainWindow is what it was
         /// before (other tests take their panels from it).
@@ -165,7 +163,7 @@ namespace ZalvoLix.Tests
         public void ChosenPhoneIsUsedAndTheOtherOneReleased()
         {
             SimulatedPhones.Start(2);
-            string[] ports = { Path.Combine(PhonesFolder, "phone1.port"), Path.Combine(PhonesFolder, "phone2.port") };
+            string[] ports = { Path.Combine(SimulatedPhones.Folder, "phone1.port"), Path.Combine(SimulatedPhones.Folder, "phone2.port") };
             string chosen = null;
             try
             {

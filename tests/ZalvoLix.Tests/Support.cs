@@ -20,7 +20,7 @@ namespace ZalvoLix.Tests
     /// </summary>
     static class SimulatedPhones
     {
-        static readonly string Folder = Path.GetDirectoryName(Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH"));
+        public static readonly string Folder = Path.GetDirectoryName(Environment.GetEnvironmentVariable("MONO_REGISTRY_PATH"));
 
         public static readonly string Root = Path.GetFullPath(Path.Combine(
             Path.GetDirectoryName(new Uri(typeof(SimulatedPhones).Assembly.CodeBase).LocalPath), "../../../../.."));
