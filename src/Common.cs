@@ -269,6 +269,8 @@ namespace ZalvoLix
         {
             List<Type> typeStack = new List<Type>();
             typeStack.Add(t);
+            // Each type is queued once, so a type that reaches itself through its fields ends the walk.
+            HashSet<Type> queued = new HashSet<Type> { t };
             List<string> namesAndTypes = new List<string>();
             // Breadth-first walk: the list is a queue, the head is processed and then removed at
             // the end of the pass.
@@ -282,18 +284,19 @@ namespace ZalvoLix
                     namesAndTypes.Add(field.Name);
                     namesAndTypes.Add(field.FieldType.ToString());
                     Type fieldType = field.FieldType;
-                    // Primitive fields contribute only their name and type string. Arrays queue
-                    // their element type, and classes and structs queue themselves.
-                    if (!fieldType.IsPrimitive)
+                    // Primitive and interface fields contribute only their name and type string.
+                    // Arrays queue their element type, enums add their names and values, and other
+                    // classes and structs queue themselves.
+                    if (!fieldType.IsPrimitive && !fieldType.IsInterface)
                     {
                         if (fieldType.HasElementType)
                         {
-                            typeStack.Add(fieldType.GetElementType());
+                            if (queued.Add(fieldType.GetElementType())) typeStack.Add(fieldType.GetElementType());
                         }
-                        else if (fieldType.IsClass || fieldType.IsValueType)
+                        else if (fieldType.IsClass || (fieldType.IsValueType && !fieldType.IsEnum))
                         {
 
-                            typeStack.Add(fieldType);
+                            if (queued.Add(fieldType)) typeStack.Add(fieldType);
                         }
                         else if (fieldType.IsEnum)
                         {
@@ -315,7 +318,10 @@ namespace ZalvoLix
                     // List<Foo> also contributes Foo's fields.
                     if (fieldType.IsGenericType)
                     {
-                        typeStack.AddRange(fieldType.GetGenericArguments());
+                        foreach (Type argument in fieldType.GetGenericArguments())
+                        {
+                            if (queued.Add(argument)) typeStack.Add(argument);
+                        }
                     }
                 }
                 typeStack.RemoveAt(0);

@@ -60,9 +60,10 @@ namespace ZalvoLix
                 char[] split = { '\t' };
 
                 string localizationPath = Path.Combine(Common.GetRuntimeFilesPath(), localizationFileName);
-                FileStream fileStream = new FileStream(localizationPath, FileMode.Open, FileAccess.Read);
+                // Both are also closed when parsing throws.
+                using FileStream fileStream = new FileStream(localizationPath, FileMode.Open, FileAccess.Read);
 
-                StreamReader streamReader = new StreamReader(fileStream, System.Text.Encoding.UTF8);
+                using StreamReader streamReader = new StreamReader(fileStream, System.Text.Encoding.UTF8);
                 string line0 = streamReader.ReadLine().Trim(new char[]{' ','\t'});
                 string[] line0Elements = line0.Split(split);
 

@@ -59,32 +59,44 @@ namespace ZalvoLix.Utils
         /// <param name="outputBinaryFilePath"></param>
         public static void Encode(string inputWaveFilePath, string outputBinaryFilePath)
         {
+            if (!File.Exists(inputWaveFilePath))
+            {
+                throw new ExceptionEncodingFailed(EncodingResultCode.INPUT_WAVE_FILE_INACCESSABLE);
+            }
+
             // The resulting output wave file is discarded but is necessary as a temporary file.
             // The input and output files cant be the same.
             string tempOutputBinaryFilePath = System.IO.Path.GetTempFileName();
 
-            string commandLine =
-                 string.Format(
-                    @"--encode ""{0}"" ""{1}"" ""{2}"" {3}",
-                    GetShortPath(inputWaveFilePath),
-                    GetShortPath(tempOutputBinaryFilePath),
-                    GetShortPath(outputBinaryFilePath),
-                    ((int)EncodingQuality.STANDARD).ToString());
-
-            ProcessStartInfo processStartInfo = new ProcessStartInfo();
-            processStartInfo.FileName = transcoderApp;
-            processStartInfo.Arguments = commandLine;
-            processStartInfo.WindowStyle = ProcessWindowStyle.Hidden;
-            processStartInfo.CreateNoWindow = true;
-            Process process = Process.Start(processStartInfo);
-            process.WaitForExit();
-
-            EncodingResultCode code = (EncodingResultCode) process.ExitCode;
-
-            // Always deleted, even upon failure.
-            if (File.Exists(tempOutputBinaryFilePath))
+            EncodingResultCode code;
+            try
             {
-                File.Delete(tempOutputBinaryFilePath);
+                string commandLine =
+                     string.Format(
+                        @"--encode ""{0}"" ""{1}"" ""{2}"" {3}",
+                        GetShortPath(inputWaveFilePath),
+                        GetShortPath(tempOutputBinaryFilePath),
+                        GetShortPath(outputBinaryFilePath),
+                        ((int)EncodingQuality.STANDARD).ToString());
+
+                ProcessStartInfo processStartInfo = new ProcessStartInfo();
+                processStartInfo.FileName = transcoderApp;
+                processStartInfo.Arguments = commandLine;
+                processStartInfo.WindowStyle = ProcessWindowStyle.Hidden;
+                processStartInfo.CreateNoWindow = true;
+                Process process = Process.Start(processStartInfo);
+                process.WaitForExit();
+
+                code = (EncodingResultCode) process.ExitCode;
+                process.Close();
+            }
+            finally
+            {
+                // Always deleted, even upon failure.
+                if (File.Exists(tempOutputBinaryFilePath))
+                {
+                    File.Delete(tempOutputBinaryFilePath);
+                }
             }
 
             if (code != EncodingResultCode.SUCCESS)
@@ -118,6 +130,11 @@ namespace ZalvoLix.Utils
         /// <param name="outputWaveFilePath"></param>
         public static void Decode(string inputBinaryFilePath, string outputWaveFilePath)
         {
+            if (!File.Exists(inputBinaryFilePath))
+            {
+                throw new ExceptionDecodingFailed(DecodingResultCode.INPUT_BINARYFILE_INACCESSABLE);
+            }
+
             string commandLine =
                 string.Format(
                     @"--decode ""{0}"" ""{1}""",
@@ -133,6 +150,7 @@ namespace ZalvoLix.Utils
             process.WaitForExit();
 
             DecodingResultCode code = (DecodingResultCode) process.ExitCode;
+            process.Close();
             if (code != DecodingResultCode.SUCCESS)
             {
                 throw new ExceptionDecodingFailed(code);
@@ -142,6 +160,8 @@ namespace ZalvoLix.Utils
         /// <summary>
         /// Finds out the Windows short (8.3) path for a file. The file is created
         /// first if it does not exist, since GetShortPathName needs an existing file.
+        /// Where there is no short path (the call fails or needs a larger buffer), the
+        /// path is kept as it is.
         /// </summary>
         /// <param name="longPath">The full path of the file.</param>
         /// <returns></returns>
@@ -153,7 +173,11 @@ namespace ZalvoLix.Utils
             }
 
             StringBuilder sb = new StringBuilder(512);
-            GetShortPathName(@"\\?\" + longPath, sb, sb.Capacity);
+            int length = GetShortPathName(@"\\?\" + longPath, sb, sb.Capacity);
+            if (length == 0 || length > sb.Capacity)
+            {
+                return longPath;
+            }
             return (sb.Remove(0, 4)).ToString();
         }
 
