@@ -65,35 +65,44 @@ namespace ZalvoLix.PhoneAccess
 			// Anything left over from an earlier session is discarded so the first byte read
 			// belongs to the firmware-update probe below.
 			serialPort.Open();
-			serialPort.DiscardInBuffer();
-			serialPort.DiscardOutBuffer();
-
-			// The probe runs while currentTransferMode is still INVALID, the enum default, and
-			// before pres exists. If the probe fails, the mode goes back to INVALID and the
-			// CTI/SLURP layers are built afterwards.
-			if (IsReadyForFirmwareUpdate(1))
+			try
 			{
-				// phone not started properly, wants firmware update
-				currentTransferMode = TransferMode.BINARY;
+				serialPort.DiscardInBuffer();
+				serialPort.DiscardOutBuffer();
 
-				// No identification can be read from a phone waiting for firmware, so placeholders
-				// fill the info properties.
-				this.vendor = this.product = "???";
-				this.firmwareVersion = "N/A";
-				this.hardwareVersion = "N/A";
+				// The probe runs while currentTransferMode is still INVALID, the enum default, and
+				// before pres exists. If the probe fails, the mode goes back to INVALID and the
+				// CTI/SLURP layers are built afterwards.
+				if (IsReadyForFirmwareUpdate(1))
+				{
+					// phone not started properly, wants firmware update
+					currentTransferMode = TransferMode.BINARY;
+
+					// No identification can be read from a phone waiting for firmware, so placeholders
+					// fill the info properties.
+					this.vendor = this.product = "???";
+					this.firmwareVersion = "N/A";
+					this.hardwareVersion = "N/A";
+				}
+				else
+				{
+					// upto now we use the assumption that the phone was in CTI mode at startup
+					this.pres = new PresentationLayer(new SessionLayer(new TransportLayer(serialPort)));
+
+					// ReadPhoneInfo switches to SLURP and then restores INVALID. Only the following
+					// call puts the phone into CTI.
+					ReadPhoneInfo();
+
+					// startup state for communication is CTI
+					SwitchTransferMode(TransferMode.CTI);
+				}
 			}
-			else
+			catch
 			{
-				// upto now we use the assumption that the phone was in CTI mode at startup
-				this.pres = new PresentationLayer(new SessionLayer(new TransportLayer(serialPort)));
-
-				// ReadPhoneInfo switches to SLURP and then restores INVALID. Only the following
-				// call puts the phone into CTI.
-				ReadPhoneInfo();
-
-				// startup state for communication is CTI
-				SwitchTransferMode(TransferMode.CTI);
-		}
+				// No phone object reaches the caller, so the port opened above is closed here.
+				Dispose();
+				throw;
+			}
 		}
 
 
@@ -471,6 +480,11 @@ namespace ZalvoLix.PhoneAccess
 		/// </summary>
 		public void HandlePhoneInput(object obj)
 		{
+			// A poll still reading a message makes the next timer tick return at once.
+			if (!Monitor.TryEnter(phoneInputLock))
+			{
+				return;
+			}
 			try
 			{
 				// The timer calls this every 500 ms. Each call handles at most one call-progress
@@ -547,9 +561,12 @@ namespace ZalvoLix.PhoneAccess
 
 					// now read the remaining bytes of the message
 					byte[] bytes = new byte[remainingBytes + 1];
-					// The array is one byte larger than the number of bytes read. Only
-					// remainingBytes are read into it.
-					this.serialPort.Read(bytes, 0, remainingBytes);
+					// The array is one byte larger than the number of bytes read. Reading goes on
+					// until remainingBytes have arrived, as the line may deliver them in parts.
+					for (int read = 0; read < remainingBytes; )
+					{
+						read += this.serialPort.Read(bytes, read, remainingBytes - read);
+					}
 
 					// throw out the checksum
 					string msg = new string(Encoding.ASCII.GetChars(bytes, 0, remainingBytes - 2));
@@ -575,6 +592,10 @@ namespace ZalvoLix.PhoneAccess
 				// logged. The next timer tick resynchronises on the next start marker.
 				Debug.Output("Error while reading call progress information: " + e.Message);
 			}
+			finally
+			{
+				Monitor.Exit(phoneInputLock);
+			}
 		}
 		#endregion call progress
 
@@ -586,10 +607,16 @@ namespace ZalvoLix.PhoneAccess
 			this.SwitchTransferMode(TransferMode.CTI);
 
 			// The timer is stopped around each Hayes command so the poll cannot take the command's
-			// reply off the port. It is recreated afterwards.
+			// reply off the port. It is recreated afterwards, also when the command fails.
 			DestroyTimer();
-			this.hayes.Accept();
-			CreateTimer();
+			try
+			{
+				this.hayes.Accept();
+			}
+			finally
+			{
+				CreateTimer();
+			}
 		}
 
 		public void Dial(string number)
@@ -615,8 +642,14 @@ namespace ZalvoLix.PhoneAccess
 			this.SwitchTransferMode(TransferMode.CTI);
 
 			DestroyTimer();
-			this.hayes.HangUp();
-			CreateTimer();
+			try
+			{
+				this.hayes.HangUp();
+			}
+			finally
+			{
+				CreateTimer();
+			}
 		}
 
 		public void Redirect()
@@ -624,8 +657,14 @@ namespace ZalvoLix.PhoneAccess
 			this.SwitchTransferMode(TransferMode.CTI);
 
 			DestroyTimer();
-			this.hayes.Redirect();
-			CreateTimer();
+			try
+			{
+				this.hayes.Redirect();
+			}
+			finally
+			{
+				CreateTimer();
+			}
 		}
 
 		public void Mute()
@@ -633,8 +672,14 @@ namespace ZalvoLix.PhoneAccess
 			this.SwitchTransferMode(TransferMode.CTI);
 
 			DestroyTimer();
-			this.hayes.Mute();
-			CreateTimer();
+			try
+			{
+				this.hayes.Mute();
+			}
+			finally
+			{
+				CreateTimer();
+			}
 		}
 		#endregion hayes commands
 
@@ -647,6 +692,7 @@ namespace ZalvoLix.PhoneAccess
 		private Hayes hayes;
 
 		private Timer phoneInputTimer;
+		private readonly object phoneInputLock = new object();
 
 		private string vendor;
 		private string product;
@@ -846,10 +892,9 @@ namespace ZalvoLix.PhoneAccess
 					// finally braucht man nicht erst seit C#
 					try
 					{
-						// If the stream was never opened, tmpStream is null and Close throws. The
-						// inner catch absorbs that, and the original exception is rethrown. The
-						// 500 ms pause comes before the temp file is deleted.
-						tmpStream.Close();
+						// The original exception is rethrown. The 500 ms pause comes before the
+						// temp file is deleted, also when the stream was never opened.
+						tmpStream?.Close();
 						Thread.Sleep(500);
 						if (File.Exists(tmpFilePath))
 						{
@@ -863,11 +908,16 @@ namespace ZalvoLix.PhoneAccess
 
 				// we have the raw data in a temp file now
 				// transcode to wave file
-				AudioTranscoder.Decode(tmpFilePath, destFilePath);
-
-				if (File.Exists(tmpFilePath))
+				try
 				{
-					File.Delete(tmpFilePath);
+					AudioTranscoder.Decode(tmpFilePath, destFilePath);
+				}
+				finally
+				{
+					if (File.Exists(tmpFilePath))
+					{
+						File.Delete(tmpFilePath);
+					}
 				}
 			}
 			finally
@@ -1177,7 +1227,7 @@ namespace ZalvoLix.PhoneAccess
 					// finally braucht man nicht erst seit C#
 					try
 					{
-						tmpStream.Close();
+						tmpStream?.Close();
 						Thread.Sleep(500);
 						if (File.Exists(tmpFilePath))
 						{
@@ -1191,11 +1241,16 @@ namespace ZalvoLix.PhoneAccess
 
 				// we have the raw data in a temp file now
 				// transcode to wave file
-				AudioTranscoder.Decode(tmpFilePath, destFilePath);
-
-				if (File.Exists(tmpFilePath))
+				try
 				{
-					File.Delete(tmpFilePath);
+					AudioTranscoder.Decode(tmpFilePath, destFilePath);
+				}
+				finally
+				{
+					if (File.Exists(tmpFilePath))
+					{
+						File.Delete(tmpFilePath);
+					}
 				}
 			}
 			finally
@@ -1228,7 +1283,7 @@ namespace ZalvoLix.PhoneAccess
 					// finally braucht man nicht erst seit C#
 					try
 					{
-						tmpStream.Close();
+						tmpStream?.Close();
 						Thread.Sleep(500);
 						if (File.Exists(tmpFilePath))
 						{
@@ -1242,11 +1297,16 @@ namespace ZalvoLix.PhoneAccess
 
 				// we have the raw data in a temp file now
 				// transcode to wave file
-				AudioTranscoder.Decode(tmpFilePath, destFilePath);
-
-				if (File.Exists(tmpFilePath))
+				try
 				{
-					File.Delete(tmpFilePath);
+					AudioTranscoder.Decode(tmpFilePath, destFilePath);
+				}
+				finally
+				{
+					if (File.Exists(tmpFilePath))
+					{
+						File.Delete(tmpFilePath);
+					}
 				}
 			}
 			finally
@@ -1741,6 +1801,8 @@ namespace ZalvoLix.PhoneAccess
 			{
 				phoneInputTimer.Dispose();
 				phoneInputTimer = null;
+				// A poll already running finishes before the port is used for anything else.
+				lock (phoneInputLock) { }
 			}
 		}
 		#endregion threads

@@ -169,7 +169,7 @@ namespace ZalvoLix.PhoneAccess
             // order. StreamLine reads them back by index.
             msnConfig.Clear();
             // The raw value is in thousandths of the charge unit, so 120 gives 0.12.
-            msnConfig.chargeIncrement = chargeUnit / 1000.0F;
+            msnConfig.chargeIncrement = chargeUnit / 1000.0;
             msnConfig.globalChargeCount = globalChargeCount;
             msnConfig.globalResetDate = globalChargeCountClearDate;
             for (int i = 0; i < limits.maxMSNs; i++)

@@ -142,8 +142,10 @@ namespace ZalvoLix.PhoneAccess
 
                     try
                     {
-                        RegistryKey portKey = RKSub.OpenSubKey(sName + "\\0000\\Device Parameters\\");
-                        possibleComPorts.Add(portKey.GetValue("PortName").ToString());
+                        using (RegistryKey portKey = RKSub.OpenSubKey(sName + "\\0000\\Device Parameters\\"))
+                        {
+                            possibleComPorts.Add(portKey.GetValue("PortName").ToString());
+                        }
                     }
                     catch (Exception)
                     {

@@ -229,7 +229,8 @@ static class PhoneSimulator
 	}
 
 	// Call progress: 0x02, length n, type 0x14, n text bytes (slot digit, NearState digit, Direction digit, peer
-	// number), CRC16 over length, type and text. Caller holds the wire lock.
+	// number), CRC16 over length, type and text. Caller holds the wire lock. As a serial line delivers a frame
+	// over time, its text arrives in two parts, the second after a pause longer than the program's poll period.
 	static void Progress(char state)
 	{
 		callState = state;
@@ -238,7 +239,9 @@ static class PhoneSimulator
 		byte[] frame = new byte[] { 0x02 }.Concat(body).Concat(Crc(body)).ToArray();
 		if (mode == Mode.CTI)
 		{
-			Write(frame);
+			Write(frame.Take(4).ToArray());
+			Thread.Sleep(600);
+			Write(frame.Skip(4).ToArray());
 		}
 		else
 		{

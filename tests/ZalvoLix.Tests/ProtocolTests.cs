@@ -20,7 +20,8 @@ namespace ZalvoLix.Tests
     {
         readonly string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
         readonly Process socat;
-        readonly SerialPort phoneEnd, programEnd;
+        readonly SerialPort phoneEnd;
+        public readonly SerialPort ProgramEnd;
         public readonly TransportLayer Transport;
         public readonly SessionLayer Session;
 
@@ -36,9 +37,9 @@ namespace ZalvoLix.Tests
             }
             phoneEnd = new SerialPort(phonePath) { ReadTimeout = 3000 };
             phoneEnd.Open();
-            programEnd = new SerialPort(programPath, 9600, Parity.None, 8, StopBits.One) { ReadTimeout = 2000, WriteTimeout = 2000 };
-            programEnd.Open();
-            Transport = new TransportLayer(programEnd);
+            ProgramEnd = new SerialPort(programPath, 9600, Parity.None, 8, StopBits.One) { ReadTimeout = 2000, WriteTimeout = 2000 };
+            ProgramEnd.Open();
+            Transport = new TransportLayer(ProgramEnd);
             Session = new SessionLayer(Transport);
         }
 
@@ -69,7 +70,7 @@ namespace ZalvoLix.Tests
         public void Dispose()
         {
             Session.Dispose();
-            programEnd.Close();
+            ProgramEnd.Close();
             phoneEnd.Close();
             socat.Kill();
             socat.WaitForExit();
@@ -125,6 +126,10 @@ namespace ZalvoLix.Tests
                 damaged[3] ^= 1;
                 peer.Send(damaged);
                 Assert.Throws<Packet.ExceptionChecksumError>(() => peer.Transport.Read(2000));
+
+                // Nothing comes: the read times out, and the port's own timeout holds again.
+                Assert.Throws<TimeoutException>(() => peer.Transport.Read(300));
+                Assert.Equal(2000, peer.ProgramEnd.ReadTimeout);
             }
         }
 

@@ -160,6 +160,30 @@ namespace ZalvoLix.Tests
         }
 
         [Fact]
+        public void PortWhoseDeviceDoesNotAnswerIsClosedAgain()
+        {
+            // a listed adapter on a line that nothing answers, as PhoneFinder tries each port
+            string folder = Path.Combine(Path.GetTempPath(), Guid.NewGuid().ToString());
+            string silent = Path.Combine(Directory.CreateDirectory(folder).FullName, "silent.port");
+            Process line = Process.Start(new ProcessStartInfo("socat", "pty,raw,echo=0 pty,raw,echo=0,link=" + silent) { UseShellExecute = false });
+            try
+            {
+                for (int wait = 0; wait < 50 && !File.Exists(silent); wait++)
+                {
+                    Thread.Sleep(100);
+                }
+                Assert.ThrowsAny<Exception>(() => new Norrodex293Phone(silent));
+                Assert.False(IsPortOpenHere(silent));
+            }
+            finally
+            {
+                line.Kill();
+                line.WaitForExit();
+                Directory.Delete(folder, true);
+            }
+        }
+
+        [Fact]
         public void ChosenPhoneIsUsedAndTheOtherOneReleased()
         {
             SimulatedPhones.Start(2);

@@ -12,6 +12,9 @@ namespace ZalvoLix.PhoneAccess.Data {
         private static string StorageFileName { get { return "ChargeLog.bin"; } }
 
         public static ChargeLog Load() {
+            // A finalizer need not run at exit, so the log, once there is one, is saved when the
+            // process ends.
+            AppDomain.CurrentDomain.ProcessExit += delegate { if (ChargeLog.instance != null) Save(ChargeLog.instance); };
             try {
                 string filePath = Path.Combine(Common.GetUserAppDataPath(), StorageFileName);
                 using(FileStream fileStream = new FileStream(filePath, FileMode.Open, FileAccess.Read)) {
@@ -21,7 +24,9 @@ namespace ZalvoLix.PhoneAccess.Data {
                     return log;
                 }
             }
-            catch (Exception) {
+            // Only a missing file starts a new log; a damaged one throws to the caller and is not
+            // overwritten.
+            catch (FileNotFoundException) {
             }
 
             ChargeLog.instance = new ChargeLog();

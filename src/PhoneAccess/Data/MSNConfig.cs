@@ -10,11 +10,7 @@ namespace ZalvoLix.PhoneAccess.Data
 	public class MSNConfig : List<MSN>
 	{
 		public uint globalChargeCount;
-		/// <summary>
-		/// The float literal widens to double, so the stored value is close to but not exactly
-		/// 0.06.
-		/// </summary>
-		public double chargeIncrement = 0.06f;
+		public double chargeIncrement = 0.06;
 		public DateTime globalResetDate = DateTime.MinValue;
 		
 		/// <summary>

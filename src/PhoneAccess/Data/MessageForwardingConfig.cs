@@ -20,13 +20,13 @@ namespace ZalvoLix.PhoneAccess.Data
         }
 
         /// <summary>
-        /// Copies only references, so both lists share the same entry objects.
+        /// Deep copy: each entry is copied, so the lists share no entry objects.
         /// </summary>
         public MessageForwardingConfig(MessageForwardingConfig other)
         {
             foreach (MessageForwardingPerMSN perMSN in other)
             {
-                Add(perMSN);
+                Add(new MessageForwardingPerMSN(perMSN));
             }
         }
 

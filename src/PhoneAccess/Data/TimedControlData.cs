@@ -33,8 +33,9 @@ namespace ZalvoLix.PhoneAccess.Data
 
         public TimedControlAction(DayTime dayTime, Action[] actions)
         {
-            // Copies the time and clones the array, so the caller's objects are not shared.
-            this.dayTime = new DayTime(dayTime);
+            // Copies the time and clones the array, so the caller's objects are not shared. A null
+            // time (an unused action) stays null.
+            this.dayTime = dayTime == null ? null : new DayTime(dayTime);
             this.actions = (Action[])actions.Clone();
         }
 

@@ -24,9 +24,11 @@ namespace ZalvoLix.PhoneAccess.NorroDex293
             Debug.Output(DebugModeBits.CTI, "Accepting");
             port.WriteLine("ATA");
             // ReadLine blocks until a line ends or the port's ReadTimeout passes, then throws
-            // TimeoutException.
-            if (port.ReadLine() != "OK")
+            // TimeoutException. Replies end with CR LF, so the LF of the previous reply may lead;
+            // any reply other than OK is the phone's refusal.
+            if (port.ReadLine().Trim() != "OK")
             {
+                throw new System.Exception("CTI: Accept failed");
             }
         }
 
@@ -72,8 +74,9 @@ namespace ZalvoLix.PhoneAccess.NorroDex293
         {
             Debug.Output(DebugModeBits.CTI, "Conference");
             port.WriteLine("ATK");
-            if (port.ReadLine() != "OK")
+            if (port.ReadLine().Trim() != "OK")
             {
+                throw new System.Exception("CTI: Conference failed");
             }
         }
     }

@@ -554,8 +554,8 @@ namespace ZalvoLix.PhoneAccess.NorroDex293
 			IEnumerable<byte> data = answer.Data;
 			int count = 0;
 			foreach (var b in data) {
-				// Counts slots with either bit set, not end messages alone.
-				if ((b & 0x3) != 0)
+				// bit 1 of a slot's status byte is its end message
+				if ((b & 0x2) != 0)
 					count++;
 			}
 			return count;

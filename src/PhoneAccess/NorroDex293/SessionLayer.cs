@@ -113,10 +113,10 @@ namespace ZalvoLix.PhoneAccess.NorroDex293
         {
             Debug.Output(DebugModeBits.SessionLayer, "Connecting");
             transport.Connect();
-            connected = true;
 
             // wait for other side to become available
             Ping();
+            connected = true;
         }
 
 

@@ -108,12 +108,16 @@ namespace ZalvoLix.PhoneAccess.NorroDex293
 		public Packet Read(int timeout)
 		{
 			int oldTimeout = port.ReadTimeout;
-			// The old timeout is restored only if Read returns; an exception leaves the caller's
-			// timeout in place.
+			// The old timeout is restored also when Read throws, e.g. on a timeout.
 			port.ReadTimeout = timeout;
-			Packet packet = Read();
-			port.ReadTimeout = oldTimeout;
-			return packet;
+			try
+			{
+				return Read();
+			}
+			finally
+			{
+				port.ReadTimeout = oldTimeout;
+			}
 		}
 
 		//////////////////////////////////////////////////////////////////////////////
