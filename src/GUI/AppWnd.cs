@@ -529,15 +529,19 @@ namespace ZalvoLix.GUI
 						statusTimer.Dispose();
 
 					// The callback runs on a thread-pool thread 3000 ms after the last Status
-					// change. Each new message disposes the earlier timer so that it cannot clear
-					// the newer text.
-					statusTimer = new System.Threading.Timer((object obj) => {
-						labelStatus.Text = string.Empty;
-						if (statusTimer != null)
-						{
-							statusTimer.Dispose();
-							statusTimer = null;
-						}
+					// change and clears the text on the UI thread. Each new message disposes the
+					// earlier timer, and an earlier timer that has fired already leaves the newer
+					// text and timer alone.
+					System.Threading.Timer thisTimer = null;
+					thisTimer = statusTimer = new System.Threading.Timer((object obj) => {
+						if (IsHandleCreated) BeginInvoke((MethodInvoker)delegate {
+							if (statusTimer == thisTimer)
+							{
+								labelStatus.Text = string.Empty;
+								statusTimer.Dispose();
+								statusTimer = null;
+							}
+						});
 					}, null, 3000, Timeout.Infinite);
 				}
 			}
@@ -609,6 +613,7 @@ namespace ZalvoLix.GUI
 			// Worked example: the widest child "Message Forwarding" measures about 110 px. Adding
 			// two Indent levels of 19 px, a horizontal margin of 6 and 5 gives about 159 px.
 			int width = recursiveGetWidth(treeDialogSelector.Nodes) + treeDialogSelector.Margin.Horizontal + 5;
+			graphics.Dispose();
 			
 			// Cf. MS KB 305444
 			splitContainer.Panel1MinSize = width;
@@ -937,17 +942,22 @@ namespace ZalvoLix.GUI
 						// active; an arrival while a real phone is connected is ignored.
 						if (PhoneFinder.Phone == null || PhoneFinder.Phone.GetType() == typeof(DummyPhone))
 						{
-							// Poll the device status till we can be sure that it is ready
+							// Poll the device status till we can be sure that it is ready; a further
+							// arrival starts the wait again
+							if (deviceTimer != null)
+								deviceTimer.Dispose();
 							deviceTimer = new System.Threading.Timer((object obj) =>
 							                                         {
-							                                         	// Only check once
-							                                         	deviceTimer.Dispose();
-							                                         	deviceTimer = null;
-							                                         	
 							                                         	// The timer callback runs on a thread-pool thread,
-							                                         	// so the dialog and the control changes are sent to
-							                                         	// the UI thread.
+							                                         	// so the timer, the dialog and the control changes are
+							                                         	// handled on the UI thread, as the device messages are.
 							                                         	BeginInvoke((MethodInvoker)delegate {
+							                                         		// Only check once; a removal may have killed the timer
+							                                         		if (deviceTimer == null)
+							                                         			return;
+							                                         		deviceTimer.Dispose();
+							                                         		deviceTimer = null;
+							                                         		
 							                                         		// If the user cancels the phone selection dialog, the program ends
 							                                         		if (!PhoneFinder.ChoosePhone(portName))
 							                                         			Application.Exit();
@@ -1007,9 +1017,10 @@ namespace ZalvoLix.GUI
 			treeDialogSelector.Enabled = !dummyPhone;
 			splitContainer.Enabled = !dummyPhone;
 			
-			// Setting SelectedNode to itself is meant to run AfterSelect again, so that the
-			// toolbar buttons follow the phone type.
-			treeDialogSelector.SelectedNode = treeDialogSelector.SelectedNode;
+			// AfterSelect runs again for the selected node, so that the toolbar buttons follow the
+			// phone type (setting SelectedNode to itself raises no AfterSelect).
+			if (treeDialogSelector.SelectedNode != null)
+				treeDialogSelector_AfterSelect(treeDialogSelector, new TreeViewEventArgs(treeDialogSelector.SelectedNode));
 		}
 		#endregion
 	}

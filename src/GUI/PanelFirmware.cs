@@ -100,7 +100,9 @@ namespace ZalvoLix.GUI
             }
             catch (Exception ex)
             {
+                // No firmware is written to a phone that was not prepared for it.
                 Common.ErrorMessage(Locale.Translate("readingData"), Locale.Translate("phoneDataNotRead"), ex.Message);
+                return;
             }
 
             try
@@ -109,20 +111,21 @@ namespace ZalvoLix.GUI
                 Debug.Output("Writing firmware data");
                 progressDialog.Message = Locale.Translate("fw_writingData");
                 string fileNameToUse = textBoxFileName.Text;
-                FileStream fileStream = new FileStream(fileNameToUse, FileMode.Open, FileAccess.Read);
-                StreamReader fileStreamReader = new StreamReader(fileStream, System.Text.Encoding.ASCII);
-                // Progress from WriteFirmware is sent to the same dialog.
-                PhoneAccess.PhoneFinder.Phone.ProgressAction = DialogProgress.MakeProgressAction(progressDialogObj);
-                // The file's total byte length is passed along with the reader.
-                PhoneAccess.PhoneFinder.Phone.WriteFirmware(fileStreamReader, fileStream.Length);
+                using (FileStream fileStream = new FileStream(fileNameToUse, FileMode.Open, FileAccess.Read))
+                using (StreamReader fileStreamReader = new StreamReader(fileStream, System.Text.Encoding.ASCII))
+                {
+                    // Progress from WriteFirmware is sent to the same dialog.
+                    PhoneAccess.PhoneFinder.Phone.ProgressAction = DialogProgress.MakeProgressAction(progressDialogObj);
+                    // The file's total byte length is passed along with the reader.
+                    PhoneAccess.PhoneFinder.Phone.WriteFirmware(fileStreamReader, fileStream.Length);
+                }
                 // This message comes after the write and before the configuration is restored.
                 Common.InfoMessage(Locale.Translate("fw_waitForInit"));
 
                 if (SaveAndRestoreConfig)
                 {
-                    // savedConfig is still null when the phone started in update mode or when
-                    // reading the configuration failed. The user is then told to set the
-                    // preferences again.
+                    // savedConfig is still null when the phone started in update mode. The user is
+                    // then told to set the preferences again.
                     if (savedConfig != null)
                     {
                         // restore the configuration

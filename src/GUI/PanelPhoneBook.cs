@@ -92,7 +92,8 @@ namespace ZalvoLix.GUI
                     fileName, FileMode.Open, FileAccess.Read, FileShare.Read))
                 {
                     System.IO.StreamReader reader = new System.IO.StreamReader(fileStream, System.Text.Encoding.Unicode);
-                    phoneBook.Clear();
+                    // Filled apart, so a bad row leaves the current phone book as it is.
+                    PhoneBook loaded = new PhoneBook();
                     while (!reader.EndOfStream)
                     {
                         string rowStr = reader.ReadLine();
@@ -123,8 +124,9 @@ namespace ZalvoLix.GUI
                             ushort.Parse(fields[3]),
                             filter
                             );
-                        phoneBook.Add(entry);
+                        loaded.Add(entry);
                     }
+                    phoneBook = loaded;
                 }
             }
             catch (Exception e)
@@ -308,8 +310,8 @@ namespace ZalvoLix.GUI
                     }
                     else
                     {
-                        string number = this.listView.SelectedItems[0].SubItems[1].Text;
-                        AppWnd.MainWindow.DialingPanel.Dial(number);
+                        dialingStr = this.listView.SelectedItems[0].SubItems[1].Text;
+                        AppWnd.MainWindow.DialingPanel.Dial(dialingStr);
                     }
 
                     listView.SelectedItems.Clear();

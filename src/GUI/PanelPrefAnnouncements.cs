@@ -227,8 +227,12 @@ namespace ZalvoLix.GUI
                 {
                     Common.InfoMessage(string.Format(Locale.Translate("announcementsSaved"), announcementFileName, endMessageFileName));
                 }
-                // After saving, the list is re-read from the phone.
-                ReadFromPhone(null);
+                // After saving, the list is re-read from the phone, unless slots are loaded or
+                // marked for deletion and not yet written: those would be lost.
+                if (announcements.All(a => a.AnnouncementStatus == a.OriginalAnnouncementStatus && a.EndMessageStatus == a.OriginalEndMessageStatus))
+                {
+                    ReadFromPhone(null);
+                }
                 Invoke(new Action(() => { UpdateView(); }));
             }
             catch (Exception ex) { Common.ErrorMessage(Locale.Translate("savingData"), Locale.Translate("fileNotSaved"), ex.Message); }
@@ -296,7 +300,8 @@ namespace ZalvoLix.GUI
                             if (File.Exists(playpackTempFileName)) { File.Delete(playpackTempFileName); }
                             DialogProgress progressDialog = new DialogProgress(Locale.Translate("readingData") + "\r\n" + Locale.Translate("mayTakeSeveralMinutes"), false);
                             ObservableWorkerThread thread = new ObservableWorkerThread(progressDialog, new ParameterizedThreadStart(ReadAnnouncement), (Object)SelectedIndex());
-                            lastPlayedEntry = listViewAnnouncement.Items[SelectedIndex()];
+                            // Only a read that gave a file is kept for the next play.
+                            lastPlayedEntry = File.Exists(playpackTempFileName) ? listViewAnnouncement.Items[SelectedIndex()] : null;
                         }
                     }
                 }
@@ -311,7 +316,7 @@ namespace ZalvoLix.GUI
                             if (File.Exists(playpackTempFileName)) { File.Delete(playpackTempFileName); }
                             DialogProgress progressDialog = new DialogProgress(Locale.Translate("readingData") + "\r\n" + Locale.Translate("mayTakeSeveralMinutes"), false);
                             ObservableWorkerThread thread = new ObservableWorkerThread(progressDialog, new ParameterizedThreadStart(ReadEndMessage), (Object)SelectedIndex());
-                            lastPlayedEntry = listViewEndMessage.Items[SelectedIndex()];
+                            lastPlayedEntry = File.Exists(playpackTempFileName) ? listViewEndMessage.Items[SelectedIndex()] : null;
                         }
                     }
                 }
@@ -338,10 +343,10 @@ namespace ZalvoLix.GUI
                     // A period of -1 makes the timer fire once, after the computed duration, to
                     // reset the buttons.
                     playbackTimer = new System.Threading.Timer(new TimerCallback(StopPlayback), null, duration, -1);
+                    // Only a playback that started switches the buttons.
+                    Invoke(new Action(() => { buttonPlay.Enabled = false; buttonStop.Enabled = true; } ));
                 }
                 catch (Exception ex) { Debug.Output("Error while playing answer machine announcement or end message: " + ex.Message); }
-
-                Invoke(new Action(() => { buttonPlay.Enabled = false; buttonStop.Enabled = true; } ));
             }
             catch (Exception ex) { Common.ErrorMessage(Locale.Translate("readingData"), Locale.Translate("phoneDataNotRead"), ex.Message); }
         }
@@ -521,7 +526,7 @@ namespace ZalvoLix.GUI
             BeginInvoke(new MethodInvoker(() => { buttonPlay.Enabled = true; }));
             BeginInvoke(new MethodInvoker(() => { buttonStop.Enabled = false; }));
             // The one-shot timer is no longer needed once playback has stopped.
-            playbackTimer.Dispose();
+            playbackTimer?.Dispose();
             // A new player playing a short file replaces the sound the previous player started.
             // PlaySync blocks the calling thread, usually the timer thread, until it ends.
             player = new SoundPlayer(Path.Combine(Common.GetRuntimeFilesPath(), "null.wav"));

@@ -70,6 +70,8 @@ namespace ZalvoLix.GUI
         public override void LoadFromCombinedFile(System.IO.FileStream fileStream)
         {
             BinaryFormatter formatter = new BinaryFormatter();
+            // Only the program's own types and simple ones are created from the file.
+            formatter.Binder = new PanelPrefBarredNumbers.RestrictedTypeBinder();
             amConfig = (AnswerMachineConfig)formatter.Deserialize(fileStream);
         }
 

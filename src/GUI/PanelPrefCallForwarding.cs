@@ -77,6 +77,8 @@ namespace ZalvoLix.GUI
 		{
 			System.Runtime.Serialization.Formatters.Binary.BinaryFormatter bf =
 		        new System.Runtime.Serialization.Formatters.Binary.BinaryFormatter();
+			// Only the program's own types and simple ones are created from the file.
+			bf.Binder = new PanelPrefBarredNumbers.RestrictedTypeBinder();
 			cfConfig = (CallForwardingConfig) bf.Deserialize(fileStream);
 		}
 

@@ -57,6 +57,8 @@ namespace ZalvoLix.GUI
         public override void LoadFromCombinedFile(System.IO.FileStream fileStream)
         {
             BinaryFormatter formatter = new BinaryFormatter();
+            // Only the program's own types and simple ones are created from the file.
+            formatter.Binder = new PanelPrefBarredNumbers.RestrictedTypeBinder();
             csConfig = (CallSignallingConfig)formatter.Deserialize(fileStream);
         }
 
@@ -99,6 +101,7 @@ namespace ZalvoLix.GUI
                 csConfig[n] = callSignalling;
                 UpdateView();
             }
+            editPrefCallSignalling.Dispose();
         }
 
         private void Localize(){

@@ -117,10 +117,17 @@ namespace ZalvoLix.Tests
 
             announcements.Items[2].Selected = true;
             Assert.False(play.Enabled);
+
+            // A wave loaded into announcement 1 and not yet written stays when announcement 2 is saved from the phone.
+            announcements.Items[0].Selected = true;
+            panel.LoadFromFile(WaveFile(8000, 1, high));
+            announcements.Items[1].Selected = true;
+            panel.SaveToFile(Path.Combine(Path.GetTempPath(), Guid.NewGuid() + ".wav"));
+            Assert.StartsWith("...", announcements.Items[0].Text);
         }
 
         /// <summary>Intel HEX: count records of 16 bytes, then the end record; one record may carry a wrong checksum.</summary>
-        static string HexFile(int count, int badRecord)
+        internal static string HexFile(int count, int badRecord)
         {
             StringBuilder hex = new StringBuilder();
             for (int r = 0; r < count; r++)
@@ -183,7 +190,7 @@ namespace ZalvoLix.Tests
             Assert.Equal("Dora", Assert.Single(Phone.ReadPhoneBook()).Name);
         }
 
-        static void WaitFor(Func<bool> condition)
+        internal static void WaitFor(Func<bool> condition)
         {
             Stopwatch watch = Stopwatch.StartNew();
             while (!condition() && watch.ElapsedMilliseconds < 6000)

@@ -134,6 +134,16 @@ namespace ZalvoLix.Tests
 			panel.WriteToPhone(null);
 			File.Delete(file);
 			Assert.Equal(new[] { "Anna 4711 True 7 CALL", "Bernd 0815 False 0 OFF" }, Phone.ReadPhoneBook().Select(Text));
+
+			// The status bar shows the number of entries read; three seconds later the UI thread clears it.
+			IntPtr window = AppWnd.MainWindow.Handle;
+			panel.OnButtonReadFromPhone();
+			string entries = string.Format(Locale.Translate("numberOfEntries0"), 2);
+			Assert.Equal(entries, AppWnd.MainWindow.Status);
+			Thread.Sleep(3500);
+			Assert.Equal(entries, AppWnd.MainWindow.Status);
+			CallAndFirmwareTests.WaitFor(() => AppWnd.MainWindow.Status == "");
+			Assert.Equal("", AppWnd.MainWindow.Status);
 		}
 
 		[Fact]

@@ -33,17 +33,21 @@ namespace ZalvoLix.Tests
 		{
 			PanelPhoneBook panel = DataPanels.Get<PanelPhoneBook>();
 			string file = DataJobTests.TempFile(".phonebook");
+			string[] before = Phone.ReadPhoneBook().Select(entry => entry.Name).ToArray();
+			panel.ReadFromPhone(null);
 			using (Dialogs dialogs = DataPanels.Answer())
 			{
+				// each after a good row; the book in the panel stays as read
 				foreach (string line in new[] { "Bad\t12-3\t0\t0\t0", "Bad\t123\t0\t0\t4", "Bad\t123\t0\t70000\t0" })
 				{
-					File.WriteAllLines(file, new[] { line }, Encoding.Unicode);
+					File.WriteAllLines(file, new[] { "Good\t1\t0\t0\t0", line }, Encoding.Unicode);
 					panel.LoadFromFile(file);
 				}
 				Assert.Equal(Enumerable.Repeat(Locale.Translate("fileNotLoaded"), 3), dialogs.MessageBoxTexts);
 			}
+			panel.SaveToFile(file);
+			Assert.Equal(before, File.ReadAllLines(file, Encoding.Unicode).Select(line => line.Split('\t')[0]));
 
-			string[] before = Phone.ReadPhoneBook().Select(entry => entry.Name).ToArray();
 			int limit = Phone.Limits.maxPhoneBookEntries;
 			File.WriteAllLines(file, Enumerable.Range(0, limit + 1).Select(i => "Many" + i + "\t" + i + "\t0\t0\t0"), Encoding.Unicode);
 			using (Dialogs dialogs = DataPanels.Answer())
@@ -176,7 +180,8 @@ namespace ZalvoLix.Tests
 			ForeignType.Created = 0;
 
 			PanelBase[] panels = { DataPanels.Get<PanelAppointments>(), DataPanels.Get<PanelTimedControl>(), DataPanels.Get<PanelPrefMSN>(),
-				DataPanels.Get<PanelPrefMessageForwarding>(), DataPanels.Get<PanelPrefBarredNumbers>() };
+				DataPanels.Get<PanelPrefMessageForwarding>(), DataPanels.Get<PanelPrefBarredNumbers>(), DataPanels.Get<PanelPrefAnswerMachine>(),
+				DataPanels.Get<PanelPrefCallForwarding>(), DataPanels.Get<PanelPrefCallSignalling>() };
 			using (Dialogs dialogs = DataPanels.Answer())
 			{
 				foreach (PanelBase panel in panels)

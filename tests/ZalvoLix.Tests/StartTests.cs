@@ -216,6 +216,34 @@ namespace ZalvoLix.Tests
         }
 
         [Fact]
+        public void FirmwareIsNotWrittenWhenThePhoneCannotBePreparedForIt()
+        {
+            SimulatedPhones.Start(1);
+            try
+            {
+                Assert.True(PhoneFinder.ChoosePhone(null));
+                WithMainWindow(window =>
+                {
+                    PanelFirmware panel = window.Panels.OfType<PanelFirmware>().Single();
+                    IntPtr handle = panel.Handle;
+                    panel.LoadFromFile(CallAndFirmwareTests.HexFile(10, -1));
+                    // The phone stops answering: its simulator ends, the line stays.
+                    Process.GetProcessById(int.Parse(File.ReadAllLines(Path.Combine(SimulatedPhones.Folder, "pids"))[1])).Kill();
+                    using (Dialogs dialogs = Dialogs.AnswerMessageBoxes(DialogResult.OK))
+                    {
+                        panel.WriteToPhone(new DialogProgress(""));
+                        Assert.Equal(new[] { Locale.Translate("phoneDataNotRead") }, dialogs.MessageBoxTexts);
+                    }
+                });
+            }
+            finally
+            {
+                PhoneFinder.Phone.Dispose();
+                SimulatedPhones.Stop();
+            }
+        }
+
+        [Fact]
         public void ExitAsksAboutUnsavedDataCancelKeepsTheWindowOkClosesIt()
         {
             SimulatedPhones.Start(0);
