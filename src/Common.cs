@@ -267,16 +267,16 @@ namespace ZalvoLix
         /// </summary>
         public static byte[] GetTypeHash(Type t)
         {
-            List<Type> typeStack = new List<Type>();
-            typeStack.Add(t);
+            List<Type> typeQueue = new List<Type>();
+            typeQueue.Add(t);
             // Each type is queued once, so a type that reaches itself through its fields ends the walk.
             HashSet<Type> queued = new HashSet<Type> { t };
             List<string> namesAndTypes = new List<string>();
             // Breadth-first walk: the list is a queue, the head is processed and then removed at
             // the end of the pass.
-            while (typeStack.Count != 0)
+            while (typeQueue.Count != 0)
             {
-                List<MemberInfo> fields = FormatterServices.GetSerializableMembers(typeStack.ElementAt(0)).ToList();
+                List<MemberInfo> fields = FormatterServices.GetSerializableMembers(typeQueue.ElementAt(0)).ToList();
                 // Each member returned here is cast to FieldInfo. Field name and type name are
                 // recorded in walk order, so reordering fields also changes the hash.
                 foreach (FieldInfo field in fields)
@@ -291,12 +291,12 @@ namespace ZalvoLix
                     {
                         if (fieldType.HasElementType)
                         {
-                            if (queued.Add(fieldType.GetElementType())) typeStack.Add(fieldType.GetElementType());
+                            if (queued.Add(fieldType.GetElementType())) typeQueue.Add(fieldType.GetElementType());
                         }
                         else if (fieldType.IsClass || (fieldType.IsValueType && !fieldType.IsEnum))
                         {
 
-                            if (queued.Add(fieldType)) typeStack.Add(fieldType);
+                            if (queued.Add(fieldType)) typeQueue.Add(fieldType);
                         }
                         else if (fieldType.IsEnum)
                         {
@@ -320,11 +320,11 @@ namespace ZalvoLix
                     {
                         foreach (Type argument in fieldType.GetGenericArguments())
                         {
-                            if (queued.Add(argument)) typeStack.Add(argument);
+                            if (queued.Add(argument)) typeQueue.Add(argument);
                         }
                     }
                 }
-                typeStack.RemoveAt(0);
+                typeQueue.RemoveAt(0);
             }
             string assembled = String.Empty;
             foreach (string name in namesAndTypes)
