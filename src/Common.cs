@@ -140,8 +140,7 @@ namespace ZalvoLix
         {
             // return the path to the current HTML Help Compiled file
             string helpFile = String.Format("{0}.chm", Locale.CurrentLocaleID);
-            string helpFilePath = Path.Combine(Application.StartupPath, Path.Combine("Help", helpFile));
-            return helpFilePath;
+            return Path.Combine(Application.StartupPath, Path.Combine("Help", helpFile));
         }
 
         public static string GetRuntimeFilesPath()
@@ -334,8 +333,7 @@ namespace ZalvoLix
             MD5CryptoServiceProvider md5 = new MD5CryptoServiceProvider();
             // MD5 over the ASCII bytes of the concatenated strings. It is a 16-byte fingerprint
             // used for comparison, not for secrecy.
-            byte[] hash = md5.ComputeHash(Encoding.ASCII.GetBytes(assembled));
-            return hash;
+            return md5.ComputeHash(Encoding.ASCII.GetBytes(assembled));
         }
 
         public static PhoneAccess.Data.PhoneBook PhoneBook
