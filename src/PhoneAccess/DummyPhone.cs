@@ -284,7 +284,7 @@ namespace ZalvoLix.PhoneAccess
 		{
 		}
 		
-		public void WriteEndMessage(int index, string destFilePath)
+		public void WriteEndMessage(int index, string srcFilePath)
 		{
 		}
 		
@@ -388,8 +388,7 @@ namespace ZalvoLix.PhoneAccess
 	    {
 	        get
 	        {
-	            string filePath = Path.Combine(Common.GetUserAppDataPath(), "DummyPhone.dat");
-	            return filePath;
+	            return Path.Combine(Common.GetUserAppDataPath(), "DummyPhone.dat");
 	        }
 	    }
 

@@ -222,8 +222,8 @@ namespace ZalvoLix.PhoneAccess
         /// Schreibt den Inhalt der Endeansage.
         /// </summary>
         /// <param name="index">Index der Endeansage</param>
-        /// <param name="destFilePath">Dateipfat der Ansage</param>
-        void WriteEndMessage(int index, string destFilePath);
+        /// <param name="srcFilePath">Dateipfat der Ansage</param>
+        void WriteEndMessage(int index, string srcFilePath);
         /// <summary>
         /// Löscht den Inhalt der Ansage.
         /// </summary>

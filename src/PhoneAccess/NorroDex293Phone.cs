@@ -554,7 +554,7 @@ namespace ZalvoLix.PhoneAccess
 					// the second byte indicates the kind of message we received
 					// it usually is 0x14 (20)
 					int messageType = this.serialPort.ReadByte();
-					if (messageType != 0x14)
+					if (messageType != (int)Packet.PacketContentType.STATUS)
 					{
 						Debug.Output("Received call progress message of unknown type: " + messageType.ToString());
 					}
@@ -722,7 +722,7 @@ namespace ZalvoLix.PhoneAccess
 				for (ushort i = 0; i < noOfEntries; ++i)
 				{
 					phoneBook.Add(pres.ReadPhoneBookEntry(i));
-					ShowProgress((int)(i * 100 / noOfEntries));
+					ShowProgress(i * 100 / noOfEntries);
 				}
 			}
 			finally
@@ -1653,7 +1653,7 @@ namespace ZalvoLix.PhoneAccess
 
 
 		/// <summary>
-		/// Writes the actual ICE-formatted firmware stream
+		/// Writes the actual Intel HEX firmware stream
 		/// </summary>
 		public void WriteFirmware(StreamReader reader, long streamByteLength)
 		{
@@ -1677,8 +1677,8 @@ namespace ZalvoLix.PhoneAccess
 					// Every line must start with ':'. An empty line makes line[0] throw.
 					if (line[0] != ':')
 					{
-						// hmm, could read the .ICE file but with unexpected content
-						throw new InvalidDataException(); // unexpected ICE line
+						// hmm, could read the .hex file but with unexpected content
+						throw new InvalidDataException(); // unexpected Intel HEX line
 					}
 					// The remainder is read as hex pairs. An odd trailing character is ignored by
 					// the integer division.

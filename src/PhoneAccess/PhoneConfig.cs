@@ -288,7 +288,7 @@ namespace ZalvoLix.PhoneAccess
                 // Volume 9 is stored whenever increasing is set, in place of the chosen volume.
                 // The constructor maps any stored volume above 8 back to 4, so a user volume is
                 // not kept across a round trip while increasing is on.
-                callSignallingVolume[i] = (byte)(callSignallingIncreasing[i] == true ? 9 : (byte)c.volume);
+                callSignallingVolume[i] = (byte)(callSignallingIncreasing[i] == true ? 9 : c.volume);
             }
 
             answerMachineRemoteQuery = answerMachineConfig.remoteAccess;
@@ -347,14 +347,14 @@ namespace ZalvoLix.PhoneAccess
             w.Write(msnAct);
             w.Write(answerMachineAnnouncements);
             w.Write(answerMachineDelay);
-            foreach (bool answerMachineMonitor in answerMachineMonitor)
+            foreach (bool monitor in answerMachineMonitor)
             {
-                w.Write(answerMachineMonitor);
+                w.Write(monitor);
             }
             w.Write(answerMachineRecordingLength);
-            foreach (bool answerMachineActive in answerMachineActive)
+            foreach (bool active in answerMachineActive)
             {
-                w.Write(answerMachineActive);
+                w.Write(active);
             }
             w.Write(telCli);
             w.Write(telKlop);
@@ -364,41 +364,41 @@ namespace ZalvoLix.PhoneAccess
             w.Write(answerMachineCode);
             w.Write(answerMachineVIPCode);
             w.Write(answerMachineMessageCode);
-            foreach (char[] messageForwardingTarget in messageForwardingTarget)
+            foreach (char[] target in messageForwardingTarget)
             {
-                w.Write(messageForwardingTarget);
+                w.Write(target);
             }
-            foreach (char[] messageForwardingInfo in messageForwardingInfo)
+            foreach (char[] info in messageForwardingInfo)
             {
-                w.Write(messageForwardingInfo);
+                w.Write(info);
             }
-            foreach (char[] messageForwardingIdent in messageForwardingIdent)
+            foreach (char[] ident in messageForwardingIdent)
             {
-                w.Write(messageForwardingIdent);
+                w.Write(ident);
             }
             w.Write(messageForwardingGroup);
-            foreach (bool messageForwardingActive in messageForwardingActive)
+            foreach (bool active in messageForwardingActive)
             {
-                w.Write(messageForwardingActive);
+                w.Write(active);
             }
             w.Write(callSignallingMelody);
             w.Write(callSignallingVolume);
-            foreach (bool callSignallingIncreasing in callSignallingIncreasing)
+            foreach (bool increasing in callSignallingIncreasing)
             {
-                w.Write(callSignallingIncreasing);
+                w.Write(increasing);
             }
             w.Write(contrast);
             w.Write(chargeUnit);
             w.Write(dummy);
             w.Write(dialPIN);
             w.Write(blockDialing);
-            foreach (char[] disallowedNumbers in disallowedNumbers)
+            foreach (char[] number in disallowedNumbers)
             {
-                w.Write(disallowedNumbers);
+                w.Write(number);
             }
-            foreach (char[] allowedNumbers in allowedNumbers)
+            foreach (char[] number in allowedNumbers)
             {
-                w.Write(allowedNumbers);
+                w.Write(number);
             }
             w.Write(direct);
             w.Write(dir);
@@ -447,9 +447,9 @@ namespace ZalvoLix.PhoneAccess
             WriteDate(globalChargeCountClearDate, w);
             // Writes back the trailing bytes kept from the read unchanged, so that the output has
             // the same total length as the input.
-            foreach (byte undocumented in undocumented)
+            foreach (byte b in undocumented)
             {
-                w.Write(undocumented);
+                w.Write(b);
             }
         }
 

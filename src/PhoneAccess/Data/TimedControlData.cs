@@ -40,7 +40,7 @@ namespace ZalvoLix.PhoneAccess.Data
         }
 
         public TimedControlAction(TimedControlAction other)
-            : this(other.dayTime, (Action[])other.actions.Clone())
+            : this(other.dayTime, other.actions)
         { }
 
         /// <summary>

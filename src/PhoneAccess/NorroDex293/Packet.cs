@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System;
-using System.Collections.Generic;
 
 namespace ZalvoLix.PhoneAccess.NorroDex293
 {
@@ -165,10 +163,10 @@ namespace ZalvoLix.PhoneAccess.NorroDex293
             this.data = data.Take(size);
 
             // process checksum
-            IEnumerable<byte> posteriorData = data.Skip(size).Take(2);
+            IEnumerable<byte> checksumBytes = data.Skip(size).Take(2);
             // The CRC arrives high byte first, so bytes 0x12 0x34 give 0x1234. The array needs at
             // least size + 2 bytes.
-            crcCheckSum = (ushort)(posteriorData.ElementAt(1) | posteriorData.ElementAt(0) << 8);
+            crcCheckSum = (ushort)(checksumBytes.ElementAt(1) | checksumBytes.ElementAt(0) << 8);
 
             switch (type)
             {
@@ -296,9 +294,9 @@ namespace ZalvoLix.PhoneAccess.NorroDex293
             }
 
             string dataString = string.Empty;
-            foreach (byte organizationByte in this.data.Take(printMaxPayloadChars))
+            foreach (byte dataByte in this.data.Take(printMaxPayloadChars))
             {
-                dataString += organizationByte.ToString("X2") + " ";
+                dataString += dataByte.ToString("X2") + " ";
             }
 
             if (addDots)

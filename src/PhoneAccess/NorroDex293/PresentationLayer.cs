@@ -138,8 +138,7 @@ namespace ZalvoLix.PhoneAccess.NorroDex293
 			bool chargeCountActive = (flags & (1 << 4)) != 0;
 			PhoneBookEntry.CallFilter filter = (PhoneBookEntry.CallFilter)((flags & 0xFF) >> 6);
 
-			PhoneBookEntry result = new PhoneBookEntry(name, phoneNumber, chargeCountActive, chargeAmount, filter);
-			return result;
+			return new PhoneBookEntry(name, phoneNumber, chargeCountActive, chargeAmount, filter);
 		}
 
 		/// <summary>
@@ -195,12 +194,11 @@ namespace ZalvoLix.PhoneAccess.NorroDex293
 			Packet answer = session.DataGet(SessionLayer.DataSource.CALLLIST, SessionLayer.ReadDataCommand.READ, index);
 			IEnumerable<Byte> data = answer.Data;
 			ReadWord(ref data);
-			string dateTime8 = ReadASCIIString(ref data);
-			DateTime timestamp = DateTime.ParseExact("20" + dateTime8, "yyyyMMddHHmm", CultureInfo.InvariantCulture);
+			string dateTime10 = ReadASCIIString(ref data);
+			DateTime timestamp = DateTime.ParseExact("20" + dateTime10, "yyyyMMddHHmm", CultureInfo.InvariantCulture);
 			string phonenumber = ReadASCIIString(ref data);
 
-			Call result = new Call(timestamp, phonenumber);
-			return result;
+			return new Call(timestamp, phonenumber);
 		}
 
 		/// <summary>
@@ -228,7 +226,7 @@ namespace ZalvoLix.PhoneAccess.NorroDex293
 			byte size = ReadByte(ref data);
 			// The COUNT reply for this source holds two bytes: the first is the appointment count,
 			// the second is the timed control action count read by GetNumberOfTimedControlActions.
-			byte unknown = ReadByte(ref data);
+			byte timedControlActionCount = ReadByte(ref data);
 			Debug.Output(DebugModeBits.PresentationLayer, size.ToString());
 
 			return size;
@@ -252,11 +250,10 @@ namespace ZalvoLix.PhoneAccess.NorroDex293
 			Appointment.Repeat repeat = (Appointment.Repeat)(ReadByte(ref data));
 			// Trimmed before parsing; ParseExact throws if the text is not exactly yyMMddHHmm
 			// after the "20" prefix.
-			string dateTime8 = ReadASCIIString(ref data).Trim();
-			DateTime timestamp = DateTime.ParseExact("20" + dateTime8, "yyyyMMddHHmm", CultureInfo.InvariantCulture);
+			string dateTime10 = ReadASCIIString(ref data).Trim();
+			DateTime timestamp = DateTime.ParseExact("20" + dateTime10, "yyyyMMddHHmm", CultureInfo.InvariantCulture);
 			string text = ReadASCIIString(ref data);
-			Appointment result = new Appointment(timestamp, repeat, text);
-			return result;
+			return new Appointment(timestamp, repeat, text);
 		}
 
 		/// <summary>
@@ -331,8 +328,7 @@ namespace ZalvoLix.PhoneAccess.NorroDex293
 			DateTime timestamp = DateTime.ParseExact("20" + dateTime10, "yyyyMMddHHmm", CultureInfo.InvariantCulture);
 			TimedControlAction.DayTime timeFrame = new TimedControlAction.DayTime(timestamp.Hour, timestamp.Minute);
 
-			TimedControlAction result = new TimedControlAction(timeFrame, days);
-			return result;
+			return new TimedControlAction(timeFrame, days);
 		}
 
 		/// <summary>
@@ -398,8 +394,7 @@ namespace ZalvoLix.PhoneAccess.NorroDex293
 			Debug.Output(DebugModeBits.PresentationLayer, sb.ToString());
 
 			// Decode the data bytes
-			PhoneConfig result = new PhoneConfig(data, limits);
-			return result;
+			return new PhoneConfig(data, limits);
 		}
 
 		/// <summary>
@@ -455,12 +450,11 @@ namespace ZalvoLix.PhoneAccess.NorroDex293
 			Packet answer = session.DataGet(SessionLayer.DataSource.RECORDING, SessionLayer.ReadDataCommand.DATE, index);
 			IEnumerable<byte> data = answer.Data;
 			// No leading word here, unlike the phone book and call list records.
-			string dateTime8 = ReadASCIIString(ref data);		// yyMMddHHmm
-			DateTime timestamp = DateTime.ParseExact("20" + dateTime8, "yyyyMMddHHmm", CultureInfo.InvariantCulture);
+			string dateTime10 = ReadASCIIString(ref data);		// yyMMddHHmm
+			DateTime timestamp = DateTime.ParseExact("20" + dateTime10, "yyyyMMddHHmm", CultureInfo.InvariantCulture);
 			byte unknown = ReadByte(ref data);
 			
-			var result = new AudioRecordingDescriptor(index, timestamp);
-			return result;
+			return new AudioRecordingDescriptor(index, timestamp);
 		}
 
 		/// <summary>
@@ -578,8 +572,7 @@ namespace ZalvoLix.PhoneAccess.NorroDex293
 			byte b = data.ElementAt(index);
 			// Only the device state is known here, so everything present is reported as PHONE;
 			// FILE and DELETE are set elsewhere.
-			AnnouncementsPerMSN result = new AnnouncementsPerMSN(((b & 0x1) != 0) ? AnnouncementsPerMSN.Status.PHONE : AnnouncementsPerMSN.Status.NONE, ((b & 0x2) != 0) ? AnnouncementsPerMSN.Status.PHONE : AnnouncementsPerMSN.Status.NONE);
-			return result;
+			return new AnnouncementsPerMSN(((b & 0x1) != 0) ? AnnouncementsPerMSN.Status.PHONE : AnnouncementsPerMSN.Status.NONE, ((b & 0x2) != 0) ? AnnouncementsPerMSN.Status.PHONE : AnnouncementsPerMSN.Status.NONE);
 		}
 
 		/// <summary>
@@ -763,9 +756,7 @@ namespace ZalvoLix.PhoneAccess.NorroDex293
 			
 			// Characters missing from the target code page are replaced by the encoder's fallback,
 			// so the device may receive other text.
-			byte[] dos_bytes = Encoding.Convert(UnicodeEncoding.Unicode, encoding, unicode_bytes);
-
-			return dos_bytes;
+			return Encoding.Convert(UnicodeEncoding.Unicode, encoding, unicode_bytes);
 		}
 
 		/// <summary>

@@ -175,8 +175,7 @@ namespace ZalvoLix.PhoneAccess.NorroDex293
 
         public Packet ExpectIAm()
         {
-            Packet receivedPacket = Expect(Packet.PacketContentType.IAM);
-            return receivedPacket;
+            return Expect(Packet.PacketContentType.IAM);
         }
 
 
@@ -222,8 +221,7 @@ namespace ZalvoLix.PhoneAccess.NorroDex293
         {
             Data((byte)DataDirection.GET, (byte)dataSource, (byte)command, new byte[0]);
 
-            Packet receivedPacket = Expect(Packet.PacketContentType.DATA);
-            return receivedPacket;
+            return Expect(Packet.PacketContentType.DATA);
         }
 
 
@@ -237,8 +235,7 @@ namespace ZalvoLix.PhoneAccess.NorroDex293
 
             Data((byte)DataDirection.GET, (byte)dataSource, (byte)command, new byte[] { (byte)(index >> 8), (byte)index });
 
-            Packet receivedPacket = Expect(Packet.PacketContentType.DATA);
-            return receivedPacket;
+            return Expect(Packet.PacketContentType.DATA);
         }
 
 
@@ -246,8 +243,7 @@ namespace ZalvoLix.PhoneAccess.NorroDex293
         {
             Data((byte)DataDirection.GET, (byte)dataSource, (byte)command, param);
 
-            Packet receivedPacket = Expect(Packet.PacketContentType.DATA);
-            return receivedPacket;
+            return Expect(Packet.PacketContentType.DATA);
         }
 
 
@@ -398,7 +394,7 @@ namespace ZalvoLix.PhoneAccess.NorroDex293
         /// </summary>
         void Data(Byte getOrSet, Byte dataSource, Byte command, IEnumerable<Byte> data)
         {
-            Packet.PacketContentType type = (Packet.PacketContentType)((Byte)getOrSet | (Byte)dataSource | (Byte)command);
+            Packet.PacketContentType type = (Packet.PacketContentType)(getOrSet | dataSource | command);
             WriteRecoverable(new Packet(type, data));
         }
 
@@ -475,7 +471,7 @@ namespace ZalvoLix.PhoneAccess.NorroDex293
                         {
                             throw new ExceptionUnexpectedPacket(
                                 string.Format("Received packet of type {0} instead of {1}",
-                                ((Packet.PacketContentType)received.Type).ToString(), expectedType.ToString()));
+                                received.Type.ToString(), expectedType.ToString()));
                         }
                     }
 
