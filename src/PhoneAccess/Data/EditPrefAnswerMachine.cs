@@ -289,7 +289,6 @@ namespace ZalvoLix.PhoneAccess.Data
 
         private bool checkData()
         {
-            bool active = checkBoxActive.Checked;
             return true;
         }
 
