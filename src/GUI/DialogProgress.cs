@@ -63,7 +63,7 @@ namespace ZalvoLix.GUI
         private System.ComponentModel.IContainer components = null;
         private System.Windows.Forms.Button buttonAbort;
         private System.Windows.Forms.ProgressBar progressBar;
-        private System.Windows.Forms.Label textBox;
+        private System.Windows.Forms.Label labelMessage;
 
         public DialogProgress(string text) : this(text, false) { }
 
@@ -76,7 +76,7 @@ namespace ZalvoLix.GUI
             progressBar.Visible = false;
             Text = Common.GetAppName();
 
-            textBox.Text = text;
+            labelMessage.Text = text;
             if (abortable == false)
             {
                 buttonAbort.Visible = false;
@@ -136,11 +136,11 @@ namespace ZalvoLix.GUI
         {
             get
             {
-                return this.textBox.Text;
+                return this.labelMessage.Text;
             }
             set
             {
-                textBox.Text = value;
+                labelMessage.Text = value;
             }
         }
 
@@ -170,7 +170,7 @@ namespace ZalvoLix.GUI
         {
             this.buttonAbort = new System.Windows.Forms.Button();
             this.progressBar = new System.Windows.Forms.ProgressBar();
-            this.textBox = new System.Windows.Forms.Label();
+            this.labelMessage = new System.Windows.Forms.Label();
             this.SuspendLayout();
             // 
             // buttonAbort
@@ -196,15 +196,15 @@ namespace ZalvoLix.GUI
             this.progressBar.Style = System.Windows.Forms.ProgressBarStyle.Continuous;
             this.progressBar.TabIndex = 1;
             // 
-            // textBox
+            // labelMessage
             // 
-            this.textBox.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom
+            this.labelMessage.Anchor = System.Windows.Forms.AnchorStyles.Top | System.Windows.Forms.AnchorStyles.Bottom
                 | System.Windows.Forms.AnchorStyles.Left | System.Windows.Forms.AnchorStyles.Right;
-            this.textBox.Location = new System.Drawing.Point(12, 9);
-            this.textBox.Name = "textBox";
-            this.textBox.Size = new System.Drawing.Size(343, 91);
-            this.textBox.TabIndex = 2;
-            this.textBox.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
+            this.labelMessage.Location = new System.Drawing.Point(12, 9);
+            this.labelMessage.Name = "labelMessage";
+            this.labelMessage.Size = new System.Drawing.Size(343, 91);
+            this.labelMessage.TabIndex = 2;
+            this.labelMessage.TextAlign = System.Drawing.ContentAlignment.MiddleCenter;
             // 
             // DialogProgress
             // 
@@ -214,7 +214,7 @@ namespace ZalvoLix.GUI
             this.CancelButton = this.buttonAbort;
             this.ClientSize = new System.Drawing.Size(367, 172);
             this.ControlBox = false;
-            this.Controls.Add(this.textBox);
+            this.Controls.Add(this.labelMessage);
             this.Controls.Add(this.progressBar);
             this.Controls.Add(this.buttonAbort);
             this.FormBorderStyle = System.Windows.Forms.FormBorderStyle.FixedDialog;

@@ -24,7 +24,7 @@ namespace ZalvoLix.GUI
         private Label labelInformation;
         private TextBox textBoxInformation;
 
-        const int TimeOnlyYear = 2099;
+        internal const int TimeOnlyYear = 2099;
 
         Appointment appointment = null;
 

@@ -317,7 +317,7 @@ namespace ZalvoLix.GUI
 			{
 				items = new string[]
 				{
-					ap.dateTime.Year == 2099 ?
+					ap.dateTime.Year == EditAppointment.TimeOnlyYear ?
 						ap.dateTime.ToString(Locale.Translate("timeFormat")) :
 						ap.dateTime.ToString(Locale.Translate("dateTimeFormat")),
 					Locale.Translate(string.Format("ap_repeat{0}", ap.repeat.ToString())),

@@ -83,7 +83,7 @@ namespace ZalvoLix.GUI
                 false);
             // The thread receives the dialog itself as its argument so ReadFromPhone can report
             // progress through it; the returned object is not kept.
-            ObservableWorkerThread progressThread = new ObservableWorkerThread(dialog, ReadFromPhone, dialog);
+            new ObservableWorkerThread(dialog, ReadFromPhone, dialog);
 
             // UpdateView is called as soon as the worker is created; nothing shown waits for
             // ReadFromPhone to finish first.
@@ -102,7 +102,7 @@ namespace ZalvoLix.GUI
                     false);
                 // The file path is passed as an object and must be cast back to a string by
                 // LoadFromFile.
-                ObservableWorkerThread progressThread = new ObservableWorkerThread(dialog, LoadFromFile, filePath);
+                new ObservableWorkerThread(dialog, LoadFromFile, filePath);
 
                 UpdateView();
             }
@@ -123,7 +123,7 @@ namespace ZalvoLix.GUI
                 false);
             // Unlike reading or loading, writing and saving never call UpdateView, since the
             // panel's data is unchanged.
-            ObservableWorkerThread progressThread = new ObservableWorkerThread(dialog, WriteToPhone, dialog);
+            new ObservableWorkerThread(dialog, WriteToPhone, dialog);
         }
 
         public virtual void OnButtonSaveToFile()
@@ -134,7 +134,7 @@ namespace ZalvoLix.GUI
                 DialogProgress dialog = new DialogProgress(
                     Locale.Translate("savingData"),
                     false);
-                ObservableWorkerThread progressThread = new ObservableWorkerThread(dialog, SaveToFile, filePath);
+                new ObservableWorkerThread(dialog, SaveToFile, filePath);
             }
         }
 

@@ -110,12 +110,12 @@ namespace ZalvoLix.GUI
                             throw new Exception(Locale.Translate("validPhoneNumber"));
                         }
                         
-                        int filtrValue = int.Parse(fields[4]);
-                        if (!((int[]) Enum.GetValues(typeof (PhoneBookEntry.CallFilter))).Contains(filtrValue))
+                        int filterValue = int.Parse(fields[4]);
+                        if (!((int[]) Enum.GetValues(typeof (PhoneBookEntry.CallFilter))).Contains(filterValue))
                         {
                             throw new Exception("invalid data");
                         }
-                        PhoneBookEntry.CallFilter filter = (PhoneBookEntry.CallFilter) filtrValue;
+                        PhoneBookEntry.CallFilter filter = (PhoneBookEntry.CallFilter) filterValue;
 
                         PhoneBookEntry entry = new PhoneBookEntry(
                             fields[0],

@@ -22,7 +22,7 @@ namespace ZalvoLix.GUI
         /// <summary>
         /// The same temp file holds whichever phone entry was last fetched for playback.
         /// </summary>
-        private string playpackTempFileName = Path.Combine(Common.GetUserAppDataPath(), "Announcement.wav");
+        private string playbackTempFileName = Path.Combine(Common.GetUserAppDataPath(), "Announcement.wav");
         private bool allowPlayback = true;
 
         private IContainer components = null;
@@ -42,7 +42,7 @@ namespace ZalvoLix.GUI
             Localize();
 
             // Removes a temp file left by an earlier run so it is never taken as current audio.
-            if (File.Exists(playpackTempFileName)) { File.Delete(playpackTempFileName); }
+            if (File.Exists(playbackTempFileName)) { File.Delete(playbackTempFileName); }
 
             // Without playback, the button row is hidden and each list grows by its top offset and
             // moves to the top to fill the freed space.
@@ -98,15 +98,15 @@ namespace ZalvoLix.GUI
 
                     // Audio Format
                     fs.Seek(22, SeekOrigin.Begin);
-                    short mono  = br.ReadInt16();       // 0x0001 for mono
+                    short channels      = br.ReadInt16();       // 0x0001 for mono
                     fs.Seek(24, SeekOrigin.Begin);
-                    int kHz8    = br.ReadInt32();       // 0x00001F40 (8000) for 8 kHz
+                    int sampleRate      = br.ReadInt32();       // 0x00001F40 (8000) for 8 kHz
                     fs.Seek(34, SeekOrigin.Begin);
-                    short b16Bs = br.ReadInt16();       // 0x0010 for 16 Bits per sample
+                    short bitsPerSample = br.ReadInt16();       // 0x0010 for 16 Bits per sample
 
                     // Only RIFF/WAVE, mono, 8000 Hz, 16-bit files pass. Anything else throws, and
                     // the catch below reports it, so the entry's status is left unchanged.
-                    if (chunkId != "RIFF" || format != "WAVE" || mono != 0x0001 || kHz8 != 8000 || b16Bs != 16) { throw new Exception("wrong data format"); }
+                    if (chunkId != "RIFF" || format != "WAVE" || channels != 0x0001 || sampleRate != 8000 || bitsPerSample != 16) { throw new Exception("wrong data format"); }
                 }
                 // Status and path are set on the UI thread because this runs on a worker thread.
                 // The announcement column wins when both columns are selected.
@@ -115,12 +115,12 @@ namespace ZalvoLix.GUI
                     if (IsAnnouncementSelected()) 
                     { 
                         AnnouncementStatus = AnnouncementsPerMSN.Status.FILE; 
-                        AnnouncementFilePath = (String)fileNameStr;
+                        AnnouncementFilePath = fileName;
                     }
                     else if (IsEndMessageSelected())
                     {
                       EndMessageStatus = AnnouncementsPerMSN.Status.FILE;
-                      EndMessageFilePath = (String)fileNameStr;
+                      EndMessageFilePath = fileName;
                     }
                 }));
             }
@@ -139,13 +139,13 @@ namespace ZalvoLix.GUI
                 // The position in the collection is the slot number sent to the phone. It is
                 // incremented for every entry, including unchanged ones.
                 ushort i = 0;
-                foreach (AnnouncementsPerMSN announcemnt in announcements)
+                foreach (AnnouncementsPerMSN announcement in announcements)
                 {
-                    switch (announcemnt.AnnouncementStatus)
+                    switch (announcement.AnnouncementStatus)
                     {
                         case AnnouncementsPerMSN.Status.FILE:
-                            ZalvoLix.PhoneAccess.PhoneFinder.Phone.WriteAnnouncement(i, announcemnt.AnnouncementFilePath);
-                            announcemnt.AnnouncementStatus = AnnouncementsPerMSN.Status.PHONE;
+                            ZalvoLix.PhoneAccess.PhoneFinder.Phone.WriteAnnouncement(i, announcement.AnnouncementFilePath);
+                            announcement.AnnouncementStatus = AnnouncementsPerMSN.Status.PHONE;
                             writtenAnnouncements = true;
                             break;
 
@@ -153,29 +153,29 @@ namespace ZalvoLix.GUI
                             // A DELETE mark only reaches the phone if the entry was originally on
                             // the phone. A deleted, never-written file entry is simply reset to
                             // NONE.
-                            if (announcemnt.OriginalAnnouncementStatus == AnnouncementsPerMSN.Status.PHONE)  
+                            if (announcement.OriginalAnnouncementStatus == AnnouncementsPerMSN.Status.PHONE)  
                             {
                                 ZalvoLix.PhoneAccess.PhoneFinder.Phone.RemoveAnnouncement(i); 
                                 writtenAnnouncements = true;
                             }
-                            announcemnt.AnnouncementStatus = AnnouncementsPerMSN.Status.NONE;
+                            announcement.AnnouncementStatus = AnnouncementsPerMSN.Status.NONE;
                             break;
                     }
-                    switch (announcemnt.EndMessageStatus)
+                    switch (announcement.EndMessageStatus)
                     {
                         case AnnouncementsPerMSN.Status.FILE:
-                            ZalvoLix.PhoneAccess.PhoneFinder.Phone.WriteEndMessage(i, announcemnt.EndMessageFilePath);
-                            announcemnt.EndMessageStatus = AnnouncementsPerMSN.Status.PHONE;
+                            ZalvoLix.PhoneAccess.PhoneFinder.Phone.WriteEndMessage(i, announcement.EndMessageFilePath);
+                            announcement.EndMessageStatus = AnnouncementsPerMSN.Status.PHONE;
                             writtenEndmessage = true;
                             break;
 
                         case AnnouncementsPerMSN.Status.DELETE:
-                            if (announcemnt.OriginalEndMessageStatus == AnnouncementsPerMSN.Status.PHONE)  
+                            if (announcement.OriginalEndMessageStatus == AnnouncementsPerMSN.Status.PHONE)  
                             { 
                                 ZalvoLix.PhoneAccess.PhoneFinder.Phone.RemoveEndMessage(i); 
                                 writtenEndmessage = true;
                             }
-                            announcemnt.EndMessageStatus = AnnouncementsPerMSN.Status.NONE;
+                            announcement.EndMessageStatus = AnnouncementsPerMSN.Status.NONE;
                             break;
                     }
                     i++;
@@ -242,7 +242,7 @@ namespace ZalvoLix.GUI
         {
             // The end message is also handled when only the announcement is selected, so deleting
             // an announcement deletes its closing message too.
-            bool enableButtonDelete = IsEndMessageSelected();
+            bool deleteEndMessage = IsEndMessageSelected();
 
             if (IsAnnouncementSelected())
             {
@@ -251,10 +251,10 @@ namespace ZalvoLix.GUI
                 // instead of marking it for removal.
                 if (announcement.AnnouncementStatus == AnnouncementsPerMSN.Status.FILE) { announcement.AnnouncementStatus = announcement.OriginalAnnouncementStatus; }
                 else { announcement.AnnouncementStatus = AnnouncementsPerMSN.Status.DELETE; }
-                enableButtonDelete = true;
+                deleteEndMessage = true;
             }
 
-            if (enableButtonDelete)
+            if (deleteEndMessage)
             {
                 AnnouncementsPerMSN announcement = announcements.ElementAt(SelectedIndex());
                 // Only an end message stored on the phone becomes DELETE. NONE or DELETE stay as
@@ -289,7 +289,7 @@ namespace ZalvoLix.GUI
                     if (AnnouncementStatus == AnnouncementsPerMSN.Status.FILE) { wavPath = AnnouncementFilePath; }
                     else 
                     { 
-                        wavPath = playpackTempFileName; 
+                        wavPath = playbackTempFileName; 
                         // The temp file is reused only when the same ListViewItem is played again.
                         // UpdateView creates new items, so any refresh forces a fresh read from
                         // the phone.
@@ -297,11 +297,11 @@ namespace ZalvoLix.GUI
                         {
                             // The old temp file is removed first so that a failed read never plays
                             // the previous entry's audio.
-                            if (File.Exists(playpackTempFileName)) { File.Delete(playpackTempFileName); }
+                            if (File.Exists(playbackTempFileName)) { File.Delete(playbackTempFileName); }
                             DialogProgress progressDialog = new DialogProgress(Locale.Translate("readingData") + "\r\n" + Locale.Translate("mayTakeSeveralMinutes"), false);
-                            ObservableWorkerThread thread = new ObservableWorkerThread(progressDialog, new ParameterizedThreadStart(ReadAnnouncement), (Object)SelectedIndex());
+                            new ObservableWorkerThread(progressDialog, new ParameterizedThreadStart(ReadAnnouncement), SelectedIndex());
                             // Only a read that gave a file is kept for the next play.
-                            lastPlayedEntry = File.Exists(playpackTempFileName) ? listViewAnnouncement.Items[SelectedIndex()] : null;
+                            lastPlayedEntry = File.Exists(playbackTempFileName) ? listViewAnnouncement.Items[SelectedIndex()] : null;
                         }
                     }
                 }
@@ -310,13 +310,13 @@ namespace ZalvoLix.GUI
                     if (EndMessageStatus == AnnouncementsPerMSN.Status.FILE) { wavPath = EndMessageFilePath; }
                     else 
                     { 
-                        wavPath = playpackTempFileName; 
+                        wavPath = playbackTempFileName; 
                         if (lastPlayedEntry != listViewEndMessage.Items[SelectedIndex()])
                         {
-                            if (File.Exists(playpackTempFileName)) { File.Delete(playpackTempFileName); }
+                            if (File.Exists(playbackTempFileName)) { File.Delete(playbackTempFileName); }
                             DialogProgress progressDialog = new DialogProgress(Locale.Translate("readingData") + "\r\n" + Locale.Translate("mayTakeSeveralMinutes"), false);
-                            ObservableWorkerThread thread = new ObservableWorkerThread(progressDialog, new ParameterizedThreadStart(ReadEndMessage), (Object)SelectedIndex());
-                            lastPlayedEntry = File.Exists(playpackTempFileName) ? listViewEndMessage.Items[SelectedIndex()] : null;
+                            new ObservableWorkerThread(progressDialog, new ParameterizedThreadStart(ReadEndMessage), SelectedIndex());
+                            lastPlayedEntry = File.Exists(playbackTempFileName) ? listViewEndMessage.Items[SelectedIndex()] : null;
                         }
                     }
                 }
@@ -328,7 +328,7 @@ namespace ZalvoLix.GUI
                       fs.Seek(28, SeekOrigin.Begin);
                       // Offset 28 in the canonical header is the byte rate, which for 8 kHz mono
                       // 16-bit is 16000, not 8000.
-                      uint sampleRate      = (uint)(fs.ReadByte() | (fs.ReadByte() << 8) |  (fs.ReadByte() << 16)| (fs.ReadByte() << 24));
+                      uint byteRate        = (uint)(fs.ReadByte() | (fs.ReadByte() << 8) |  (fs.ReadByte() << 16)| (fs.ReadByte() << 24));
                       fs.Seek(40, SeekOrigin.Begin);
                       // Offset 40 is the data chunk size in bytes in the canonical header.
                       uint totalSampleSize = (uint)(fs.ReadByte() | (fs.ReadByte() << 8) |  (fs.ReadByte() << 16)| (fs.ReadByte() << 24));
@@ -336,13 +336,13 @@ namespace ZalvoLix.GUI
                       // Playback length in milliseconds. For example, 32000 data bytes * 1000 /
                       // 16000 = 2000 ms. The product is unsigned 32-bit, so it wraps for data
                       // sizes above about 4.29 million bytes.
-                      duration = totalSampleSize * 1000 / sampleRate;
+                      duration = totalSampleSize * 1000 / byteRate;
                     }
                     player = new SoundPlayer(wavPath);
                     player.Play();
-                    // A period of -1 makes the timer fire once, after the computed duration, to
+                    // An infinite period makes the timer fire once, after the computed duration, to
                     // reset the buttons.
-                    playbackTimer = new System.Threading.Timer(new TimerCallback(StopPlayback), null, duration, -1);
+                    playbackTimer = new System.Threading.Timer(new TimerCallback(StopPlayback), null, duration, Timeout.Infinite);
                     // Only a playback that started switches the buttons.
                     Invoke(new Action(() => { buttonPlay.Enabled = false; buttonStop.Enabled = true; } ));
                 }
@@ -504,7 +504,7 @@ namespace ZalvoLix.GUI
             try
             {
                 int i = (int)intIndex;
-                ZalvoLix.PhoneAccess.PhoneFinder.Phone.ReadAnnouncement(i, playpackTempFileName);
+                ZalvoLix.PhoneAccess.PhoneFinder.Phone.ReadAnnouncement(i, playbackTempFileName);
             }
             catch (Exception ex) { Common.ErrorMessage(Locale.Translate("readingData"), Locale.Translate("phoneDataNotRead"), ex.Message); }
         }
@@ -514,7 +514,7 @@ namespace ZalvoLix.GUI
             try
             {
                 int i = (int)intIndex;
-                ZalvoLix.PhoneAccess.PhoneFinder.Phone.ReadEndMessage(i, playpackTempFileName);
+                ZalvoLix.PhoneAccess.PhoneFinder.Phone.ReadEndMessage(i, playbackTempFileName);
             }
             catch (Exception ex) { Common.ErrorMessage(Locale.Translate("readingData"), Locale.Translate("phoneDataNotRead"), ex.Message); }
         }

@@ -34,7 +34,7 @@ namespace ZalvoLix.GUI
             this.checkBoxBlockMenuAndRegister = new System.Windows.Forms.CheckBox();
             this.buttonChangePIN = new System.Windows.Forms.Button();
             this.listViewDisallowedNumbers = new System.Windows.Forms.ListView();
-            this.columnDisallowdID = new System.Windows.Forms.ColumnHeader();
+            this.columnDisallowedID = new System.Windows.Forms.ColumnHeader();
             this.columnDisallowedNumbers = new System.Windows.Forms.ColumnHeader();
             this.listViewAllowedNumbers = new System.Windows.Forms.ListView();
             this.columnAllowedID = new System.Windows.Forms.ColumnHeader();
@@ -108,7 +108,7 @@ namespace ZalvoLix.GUI
             // 
             this.listViewDisallowedNumbers.Anchor = System.Windows.Forms.AnchorStyles.None;
             this.listViewDisallowedNumbers.Columns.AddRange(new System.Windows.Forms.ColumnHeader[] {
-            this.columnDisallowdID,
+            this.columnDisallowedID,
             this.columnDisallowedNumbers});
             this.listViewDisallowedNumbers.FullRowSelect = true;
             this.listViewDisallowedNumbers.GridLines = true;
@@ -123,10 +123,10 @@ namespace ZalvoLix.GUI
             this.listViewDisallowedNumbers.DoubleClick += new System.EventHandler(this.listViewDisallowedNumbers_DoubleClick);
             this.listViewDisallowedNumbers.Leave += new System.EventHandler(this.listViewDisallowedNumbers_Leave);
             // 
-            // columnDisallowdID
+            // columnDisallowedID
             // 
-            this.columnDisallowdID.Text = "DisallowedID";
-            this.columnDisallowdID.Width = 30;
+            this.columnDisallowedID.Text = "DisallowedID";
+            this.columnDisallowedID.Width = 30;
             // 
             // columnDisallowedNumbers
             // 
@@ -187,7 +187,7 @@ namespace ZalvoLix.GUI
         private System.Windows.Forms.ColumnHeader columnDisallowedNumbers;
         private System.Windows.Forms.ListView listViewAllowedNumbers;
         private System.Windows.Forms.ColumnHeader columnAllowedNumbers;
-        private System.Windows.Forms.ColumnHeader columnDisallowdID;
+        private System.Windows.Forms.ColumnHeader columnDisallowedID;
         private System.Windows.Forms.ColumnHeader columnAllowedID;
     }
 }

@@ -186,18 +186,18 @@ namespace ZalvoLix.GUI {
 			}
 
 			// The count is taken before any removal.
-			int selectedNumber = activeListView.SelectedIndices.Count;
+			int selectedCount = activeListView.SelectedIndices.Count;
 
-			var decIdx = activeListView.SelectedIndices.OfType<int>();
+			var selectedIndices = activeListView.SelectedIndices.OfType<int>();
 
 			// Removing from the back keeps the indices still pending valid. For example, with rows
 			// 1 and 3 selected, removing 3 first leaves 1 unchanged.
-			foreach (int idx in decIdx.Reverse()) {
+			foreach (int idx in selectedIndices.Reverse()) {
 				activeNumbers.RemoveAt(idx);
 			}
 			// One empty entry is appended per removed number, so the list length stays fixed. For
 			// example, 10 entries minus 2 leaves 8 plus 2 blanks. Later numbers move up.
-			for(; selectedNumber > 0; selectedNumber--) {
+			for(; selectedCount > 0; selectedCount--) {
 				activeNumbers.Add(string.Empty);
 			}
 			UpdateView();
@@ -244,13 +244,13 @@ namespace ZalvoLix.GUI {
 			foreach (string number in this.bnConfig.allowedNumbers) {
 				// Row numbers start at 1 and are padded to two digits, e.g. 1 gives "01". From 100
 				// on they have three digits.
-				string[] items_allowd = { (++i).ToString("D2"),number };
-				this.listViewAllowedNumbers.Items.Add(new ListViewItem(items_allowd));
+				string[] itemsAllowed = { (++i).ToString("D2"),number };
+				this.listViewAllowedNumbers.Items.Add(new ListViewItem(itemsAllowed));
 			}
 			i = 0;
 			foreach (string number in this.bnConfig.disallowedNumbers) {
-				string[] items_disallowd = { (++i).ToString("D2"),number };
-				this.listViewDisallowedNumbers.Items.Add(new ListViewItem(items_disallowd));
+				string[] itemsDisallowed = { (++i).ToString("D2"),number };
+				this.listViewDisallowedNumbers.Items.Add(new ListViewItem(itemsDisallowed));
 			}
 
 			AppWnd.MainWindow.Status = string.Empty;

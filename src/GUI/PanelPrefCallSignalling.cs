@@ -123,10 +123,10 @@ namespace ZalvoLix.GUI
             listView.Items.Clear();
             for(int i=0; i < Phone.Limits.maxMSNs; i++)
             {
-                String volumeAUXStr = csConfig.ElementAt(i).volume.ToString();
+                String volumeStr = csConfig.ElementAt(i).volume.ToString();
                 Boolean isVolumeRamp = csConfig.ElementAt(i).increasing;
                 String[] item = { (i+1).ToString(), csConfig.ElementAt(i).melody.ToString(),
-                                    (isVolumeRamp ? "" : volumeAUXStr),
+                                    (isVolumeRamp ? "" : volumeStr),
                                     Locale.Translate("cs_increasingVolume" + isVolumeRamp.ToString()) };
                 listView.Items.Add(new ListViewItem(item));
             }

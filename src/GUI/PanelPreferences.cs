@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
-using System;
-using System.Collections.Generic;
 using System.ComponentModel;
 using System.Drawing;
 using System.Windows.Forms;
@@ -66,14 +64,14 @@ namespace ZalvoLix.GUI
             try
             {
                 string fileName = (string)fileNameStr;
-                using (FileStream saveStrm = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read))
+                using (FileStream fileStream = new FileStream(fileName, FileMode.Open, FileAccess.Read, FileShare.Read))
                 {
                     // Every panel reads its own section from the shared stream where the previous
                     // panel stopped, so this must run in the same panel order that SaveToFile
                     // wrote.
                     foreach (PanelBase panel in GetCombinedPanels())
                     {
-                        panel.LoadFromCombinedFile(saveStrm);
+                        panel.LoadFromCombinedFile(fileStream);
                     }
                 }
             }
