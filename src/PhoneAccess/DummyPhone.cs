@@ -368,7 +368,7 @@ namespace ZalvoLix.PhoneAccess
 			nEntriesCallLog: 20,
 			nEntriesAnnouncements: 25,
 			nMessageFilterEntries: 6,
-			maxLenAnouncementFile: 16,
+			maxLenAnnouncementFile: 16,
 			lastPhoneBookEntryNameOffset: 51,
 			maxPhoneBookEntryNameLen: 9,
 			maxPhoneBookEntryDigitLen: 6,

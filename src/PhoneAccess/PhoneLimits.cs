@@ -22,7 +22,7 @@ namespace ZalvoLix.PhoneAccess
         public readonly int maxAnnouncements;
 
         public PhoneLimits(int nEntriesPhoneBook, int nEntriesCallLog, int nEntriesAnnouncements,
-            int nMessageFilterEntries, int maxLenAnouncementFile, int lastPhoneBookEntryNameOffset,
+            int nMessageFilterEntries, int maxLenAnnouncementFile, int lastPhoneBookEntryNameOffset,
             int maxPhoneBookEntryNameLen, int maxPhoneBookEntryDigitLen, int maxKeyDigitLen,
             int maxMSNDigitLen, int maxRemoteCodeLen, int barredNumbersCapacity, int maxComfortNumbers,
             int maxVIPNumbers, int maxAdditionalHandsets, int maxAudioRecordings, int maxMSNs,
@@ -34,7 +34,7 @@ namespace ZalvoLix.PhoneAccess
             maxMSNLength = maxMSNDigitLen;
             maxCodeLength = maxRemoteCodeLen;
             maxPinLength = maxKeyDigitLen;
-            maxRecordingLength = maxLenAnouncementFile;
+            maxRecordingLength = maxLenAnnouncementFile;
             this.maxAudioRecordings = maxAudioRecordings;
             this.maxMSNs = maxMSNs;
             this.maxBarredNumbers = maxBarredNumbers;
